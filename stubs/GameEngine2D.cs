@@ -123,8 +123,11 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
         public void RunWithScene(Scene scene, bool manualLoop)
         {
             ReplaceScene(scene);
-            if (!manualLoop)
-                Run(Console.In);
+            if (manualLoop)
+                return;
+            Run(Console.In);
+            // the script is over: the system closes the app
+            Environment.Exit(0);
         }
 
         public void ReplaceScene(Scene scene)
@@ -133,7 +136,7 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
             Console.WriteLine("scene: " + scene.GetType().FullName);
         }
 
-        // Runs the frames that the touch script asks for, then returns at its end.
+        // Runs the frames that the touch script asks for, then returns at its end (tests run their own scripts).
         public void Run(TextReader script)
         {
             CultureInfo c = CultureInfo.InvariantCulture;

@@ -5,15 +5,10 @@ using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.HighLevel.GameEngine2D;
-using RalveBex.Framework.AnimationSystem;
 using RalveBex.Game;
 using RalveBex.Game.DataModel;
 using RalveBex.Game.Puzzle.Levels;
 using RalveBex.Framework;
-using RalveBex.Game.DataModel.Upgrades;
-using RalveBex.Game.Online.HighDimemsionScoresIntegration;
-using RalveBex.Game.Puzzle.Game;
-using RalveBex.Framework.Vfx;
 
 namespace RalveBex.Framework.UI
 {

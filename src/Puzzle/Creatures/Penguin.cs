@@ -431,7 +431,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 
 			if (destTile != null)
 			{
-				if (destTile.isBlocking(mvType))
+				if (destTile.isBlocking(mvType, GetMinionType()))
 				{
 					destTile = null;
 					//If a circus one we want to give up at this point if blocked
@@ -478,7 +478,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 			{
 				if (destTile.getObj() != null)
 				{
-					if (destTile.isBlocking(mvType))
+					if (destTile.isBlocking(mvType, GetMinionType()))
 					{
 						destTile = null;
 					}

@@ -10,6 +10,7 @@ using PenguinPanic;
 using RalveBex.Framework.UI;
 using RalveBex.Game;
 using RalveBex.Framework;
+using RalveBex.Game.Puzzle.Levels;
 
 namespace RalveBex
 {

@@ -3,7 +3,6 @@ using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.HighLevel.GameEngine2D;
 using Sce.PlayStation.HighLevel.GameEngine2D.Base;
-using RalveBex.Framework.AnimationSystem;
 using RalveBex.Game.DataModel;
 
 namespace RalveBex.Framework.UI {

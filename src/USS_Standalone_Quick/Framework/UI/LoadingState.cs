@@ -2,7 +2,6 @@ using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.HighLevel.GameEngine2D;
-using RalveBex.Framework.AnimationSystem;
 using RalveBex.Game;
 using RalveBex.Game.DataModel;
 using RalveBex.Game.Puzzle.Levels;

@@ -1,7 +1,6 @@
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.HighLevel.GameEngine2D;
-using RalveBex.Framework.Input;
 using RalveBex.Framework.UI;
 using RalveBex.Framework;
 using RalveBex.Game.Puzzle.Objects;

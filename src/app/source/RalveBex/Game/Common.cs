@@ -30,6 +30,9 @@ namespace RalveBex.Game
         public const int MOVE_CANNON_FLY = 2;
         public const int MOVE_GLOVE_SLIDE = 3;
 
+        public const int TURN_90 = 90;
+        public const float DEG2RAD = (float)(Math.PI / 180.0);
+
         public static Random random = new Random();
 
         public static Vector2 POS_TOP_LEFT = new Vector2(0, 0);

@@ -10,7 +10,6 @@ using Sce.PlayStation.HighLevel.GameEngine2D.Base;
 using Sce.PlayStation.HighLevel.GameEngine2D;
 using RalveBex.Framework;
 using RalveBex.Framework.UI;
-using RalveBex.Framework.Utils;
 using RalveBex.Game;
 using PenguinPanic;
 

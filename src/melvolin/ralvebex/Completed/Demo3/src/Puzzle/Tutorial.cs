@@ -9,7 +9,6 @@ using RalveBex.Framework.UI;
 using RalveBex.Game.Puzzle.Levels;
 using RalveBex.Game.Puzzle.Objects;
 using RalveBex.Game.Puzzle.Objects.Arrows;
-using RalveBex.Game.Puzzle.Objects.Misc;
 using RalveBex.Game.DataModel;
 using System.Collections.Generic;
 

@@ -1,0 +1,7 @@
+namespace RalveBex.Framework.AI
+{
+    public enum UpdatePriorities
+    {
+        GAMESTATE = 0
+    }
+}

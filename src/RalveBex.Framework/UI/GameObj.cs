@@ -1,0 +1,7 @@
+namespace RalveBex.Framework.UI
+{
+    public interface GameObj
+    {
+        void Update(float dt);
+    }
+}

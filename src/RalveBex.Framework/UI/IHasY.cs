@@ -1,0 +1,7 @@
+namespace RalveBex.Framework.UI
+{
+    public interface IHasY
+    {
+        float getY();
+    }
+}
