@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Input;
@@ -126,7 +127,9 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
             if (manualLoop)
                 return;
             Run(Console.In);
-            // the script is over: the system closes the app
+            // the script is over: the system closes the app a moment later (the frames took no real time, and a
+            // save may still be being written on another thread)
+            Thread.Sleep(200);
             Environment.Exit(0);
         }
 
@@ -189,6 +192,8 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
                 if (root == scene)
                     node.Update(FrameTime);
             }
+            // a frame takes a little real time, so that the app's own threads (the save) go on meanwhile
+            Thread.Sleep(1);
         }
 
         private static void Collect(Node node, List<Node> scheduled)

@@ -43,7 +43,7 @@ namespace PenguinParty.Tests
 
         // As Game.Run, on a script in parts: after each part the user waits until the game has written a save
         // that holds the text given after the part (frames take no real time here, and the save is written on a
-        // background thread), then goes on.
+        // background thread), then goes on. For the saving overlay, seen before and after the save.
         static string RunUntilSaved(params string[] partsAndSaved)
         {
             ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "PenguinParty.dll"))
@@ -87,8 +87,7 @@ namespace PenguinParty.Tests
         public void OptionsSwitchesTurnMusicAndSoundOffKeepThemInTheSaveAndBackGoesToTheMenu()
         {
             SaveWith();
-            string output = RunUntilSaved(Start + Options + Music, "EnableMusic:False",
-                Sfx + "dump\n" + OptionsBack + Play + Birthday, "EnableSfx:False");
+            string output = Game.Run(Start + Options + Music + Sfx + "dump\n" + OptionsBack + Play + Birthday);
 
             string afterOptions = output.Substring(output.IndexOf("scene: RalveBex.OptionsState"));
             Assert.Contains(MusicKnobOff, afterOptions);
@@ -104,12 +103,12 @@ namespace PenguinParty.Tests
         public void ResetDataAsksFirstNoKeepsTheProgressYesClearsItAndSwitchesTheWearableOff()
         {
             SaveWith("Extra{", "EXTRA_WEARABLE_PARTYHAT:2", "}");
-            string output = RunUntilSaved(Start + Options + ResetData + "dump\n" + No + "dump\n" + Music, "EnableMusic:False");
+            string output = Game.Run(Start + Options + ResetData + "dump\n" + No + "dump\n" + Music);
             Assert.Contains("ResetPanel.png", Dumps(output, "OptionsState")[0]);
             Assert.DoesNotContain("ResetPanel.png", Dumps(output, "OptionsState")[1]);
             Assert.Contains("PlayedIntro:True", Game.ReadSave());
 
-            RunUntilSaved(Start + Options + ResetData + Yes, "EXTRA_WEARABLE_PARTYHAT:1");
+            Game.Run(Start + Options + ResetData + Yes);
             string save = Game.ReadSave();
             Assert.DoesNotContain("WorldID", save);
             Assert.DoesNotContain("PlayedIntro", save);
@@ -181,8 +180,8 @@ namespace PenguinParty.Tests
         public void SecondStartReadsTheSaveSameLevelsOptionsAndExtras()
         {
             SaveWith();
-            RunUntilSaved(Start + Extras + Buy + Enable + ExtrasBack + Options + Music, "EnableMusic:False",
-                OptionsBack + Play + Birthday + World1 + Level1 + Go + "wait 6\n", "Node:3");
+            Game.Run(Start + Extras + Buy + Enable + ExtrasBack + Options + Music + OptionsBack + Play + Birthday
+                + World1 + Level1 + Go + "wait 6\n");
 
             string output = Game.Run(Start + Options + "dump\n" + OptionsBack + Extras + "dump\n" + ExtrasBack
                 + Play + Birthday + World1 + "dump\n");
