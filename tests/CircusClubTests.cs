@@ -51,7 +51,7 @@ namespace PenguinParty.Tests
                 + "  Sprite " + Art + "Game/Circus/circusBG.png", output);
             Assert.Contains("worldBGOverlay.png 0,0 960x534 A=1\n  Sprite " + Art + "Game/Circus/SpotlightBase.png 190,222 100x100 A=1\n"
                 + "  Sprite " + Art + "Game/Circus/SpotlightBase.png 670,222", output);
-            // the map is left and opened again: the reused animation shows its two spotlights once more, not four
+            // left (removeFromNode) and opened again: the reused animation adds its two spotlights again (2 dumps x 2)
             Assert.Equal(4, Regex.Matches(output, "SpotlightRotate").Count);
         }
 
