@@ -13,6 +13,7 @@ namespace PenguinParty.Tests
     static class Game
     {
         public const string SaveFile = "/Documents/penguinPartySave.dat";
+        const string TempFile = "/Documents/penguinPartyTemp.dat";
 
         public static string Run(string script)
         {
@@ -36,15 +37,17 @@ namespace PenguinParty.Tests
             }
         }
 
-        // A fresh game: no save.
+        // A fresh game: no save (the game takes a left-over temporary save as its save).
         public static void NewSave()
         {
             File.Delete(SaveFile);
+            File.Delete(TempFile);
         }
 
         // The save as the game writes it: UTF-16 text.
         public static void WriteSave(params string[] lines)
         {
+            NewSave();
             File.WriteAllBytes(SaveFile, Encoding.Unicode.GetBytes(string.Join("\n", lines) + "\n"));
         }
 

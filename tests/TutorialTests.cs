@@ -1,11 +1,6 @@
-using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 namespace PenguinParty.Tests
@@ -35,35 +30,6 @@ namespace PenguinParty.Tests
                 + (100 + 150 * (level - 1)) + " 144\nwait 3\n" + Dump;
         }
 
-        // Game.Run for a script that passes a level: the app is closed only once its output has stood still for a while,
-        // as the stand-in runs frames faster than real time and the pass is saved by a thread of its own.
-        static string RunAndSave(string script)
-        {
-            ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "PenguinParty.dll"))
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true
-            };
-            using (Process game = Process.Start(start))
-            {
-                StringBuilder output = new StringBuilder();
-                game.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-                game.BeginOutputReadLine();
-                game.StandardInput.Write(script);
-                game.StandardInput.Flush();
-                for (int seen = 0, now = -1; seen == 0 || seen != now; )
-                {
-                    lock (output) seen = output.Length;
-                    Thread.Sleep(500);
-                    lock (output) now = output.Length;
-                }
-                game.StandardInput.Close();
-                game.WaitForExit();
-                Assert.Equal(0, game.ExitCode);
-                lock (output) return output.ToString();
-            }
-        }
-
         // The tutorial page shown in each puzzle dump, "-" for none.
         static string Pages(string output)
         {
@@ -81,7 +47,7 @@ namespace PenguinParty.Tests
         {
             OpenSave();
             const string Elsewhere = "tap 400 300\n";
-            string output = RunAndSave(Level(1, 2) + Elsewhere + Dump + Start + Elsewhere + Dump + Start + Elsewhere + Dump
+            string output = Game.Run(Level(1, 2) + Elsewhere + Dump + Start + Elsewhere + Dump + Start + Elsewhere + Dump
                 + "tap 238 69\n" + Dump + "tap 554 69\ntap 554 69\ntap 554 69\n" + Start + "wait 10\n");
 
             Assert.Equal("Pack0Tutorial1Overlay1 Pack0Tutorial1Overlay1 Pack0Tutorial1Overlay2 Pack0Tutorial1Overlay3 -",
@@ -94,7 +60,7 @@ namespace PenguinParty.Tests
         public void ArrowPagesWantTheirCellAndALeftArrowThenStart()
         {
             OpenSave();
-            string output = RunAndSave(Level(1, 3) + "tap 633 306\n" + Dump + "tap 633 385\n" + Dump
+            string output = Game.Run(Level(1, 3) + "tap 633 306\n" + Dump + "tap 633 385\n" + Dump
                 + "tap 633 148\ntap 633 148\ntap 633 148\n" + Dump + "tap 633 148\n" + Dump + Start + Dump + "wait 10\n");
 
             Assert.Equal("Pack0Tutorial2Overlay1 Pack0Tutorial2Overlay1 Pack0Tutorial2Overlay2 Pack0Tutorial2Overlay2 "
@@ -111,7 +77,7 @@ namespace PenguinParty.Tests
             Assert.Equal("Pack0Tutorial3Overlay1 Pack0Tutorial3Overlay1 -", Pages(failed));
             Assert.Contains("jingleFail.mp3", failed);
 
-            string passed = RunAndSave(Level(2, 3) + "tap 475 148\n" + solve);
+            string passed = Game.Run(Level(2, 3) + "tap 475 148\n" + solve);
             Assert.Equal("Pack0Tutorial3Overlay1", Pages(passed));
             Assert.Contains("PlayedIntro:True\nhasTutorial3:True\n}", Game.ReadSave().Replace("\r", ""));
         }
@@ -120,7 +86,7 @@ namespace PenguinParty.Tests
         public void ArrowSelectTutorialIsSavedForAllPacksAndNotShownAgain()
         {
             OpenSave();
-            string output = RunAndSave(Level(4, 3) + "tap 400 300\n" + Dump + "tap 400 300\n" + Dump
+            string output = Game.Run(Level(4, 3) + "tap 400 300\n" + Dump + "tap 400 300\n" + Dump
                 + ArrowSelect + Dump + "tap 100 100\n" + PanelSecond + Dump
                 + ArrowSelect + PanelFirst + "tap 396 227\n" + Start + "wait 10\n");
             Assert.Equal("Tutorial4Overlay1 Tutorial4Overlay2 Tutorial4Overlay2 Tutorial4Overlay3 -", Pages(output));
