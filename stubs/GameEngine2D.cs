@@ -139,8 +139,8 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
             Console.WriteLine("scene: " + scene.GetType().FullName);
         }
 
-        // Runs the frames that the touch script asks for, then returns at its end (tests run their own scripts).
-        public void Run(TextReader script)
+        // Runs the frames that the touch script asks for, then returns at its end.
+        private void Run(TextReader script)
         {
             CultureInfo c = CultureInfo.InvariantCulture;
             string line;
