@@ -29,36 +29,33 @@ namespace PenguinPanic
 		public BGAnimCircusWorld ()
 			: base ()
 		{
-			lights = new Sprite[ITEM_DIV];
-			bases = new Sprite[ITEM_DIV];
 		}
 
 		public override void addNode (Node node, int yStart)
 		{
 			this.node = node;
-
-			for (int i = 0; i < ITEM_DIV; i++)
-			{
-				lights [i] = new Sprite ("SpotLight.Light");
-				lights [i].CenterSprite ();
-				lights [i].X = AppMain.Width / ITEM_DIV * i + AppMain.Width / ITEM_DIV / 2;
-				lights [i].Y = yStart;
-				node.AddChild (lights [i]);
-			}
+			lights = addSpots (node, "SpotLight.Light", yStart);
 		}
 
 		public override void addNodeOverBG (Node node, int yStart)
 		{
 			overNode = node;
+			bases = addSpots (node, "SpotLight.Base", yStart);
+		}
 
+		// one spot a column of the screen
+		private Sprite[] addSpots (Node node, string textureName, int yStart)
+		{
+			Sprite[] spots = new Sprite[ITEM_DIV];
 			for (int i = 0; i < ITEM_DIV; i++)
 			{
-				bases [i] = new Sprite ("SpotLight.Base");
-				bases [i].CenterSprite ();
-				bases [i].X = AppMain.Width / ITEM_DIV * i + AppMain.Width / ITEM_DIV / 2;
-				bases [i].Y = yStart;
-				node.AddChild (bases [i]);
+				spots [i] = new Sprite (textureName);
+				spots [i].CenterSprite ();
+				spots [i].X = AppMain.Width / ITEM_DIV * i + AppMain.Width / ITEM_DIV / 2;
+				spots [i].Y = yStart;
+				node.AddChild (spots [i]);
 			}
+			return spots;
 		}
 
         public override void removeFromNode()
