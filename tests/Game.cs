@@ -15,15 +15,20 @@ namespace PenguinParty.Tests
         public const string SaveFile = "/Documents/penguinPartySave.dat";
         const string TempFile = "/Documents/penguinPartyTemp.dat";
 
-        public static string Run(string script)
+        // The game started, its script still to be written to its standard input.
+        public static Process Start()
         {
-            ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "PenguinParty.dll"))
+            return Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "PenguinParty.dll"))
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
-            };
-            using (Process game = Process.Start(start))
+            });
+        }
+
+        public static string Run(string script)
+        {
+            using (Process game = Start())
             {
                 game.StandardInput.Write(script);
                 game.StandardInput.Close();

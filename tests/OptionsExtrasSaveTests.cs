@@ -1,4 +1,3 @@
-using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -46,16 +45,12 @@ namespace PenguinParty.Tests
         // background thread), then goes on. For the saving overlay, seen before and after the save.
         static string RunUntilSaved(params string[] partsAndSaved)
         {
-            ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "PenguinParty.dll"))
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true
-            };
-            using (Process game = Process.Start(start))
+            using (Process game = Game.Start())
             {
                 StringBuilder output = new StringBuilder();
                 game.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
                 game.BeginOutputReadLine();
+                game.BeginErrorReadLine();
                 for (int i = 0; i < partsAndSaved.Length; i += 2)
                 {
                     game.StandardInput.Write(partsAndSaved[i]);
