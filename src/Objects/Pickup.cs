@@ -179,7 +179,7 @@ namespace RalveBex.Game.Puzzle.Objects
             shadowSprite.Color.A = 1.0f;
             if (refSprite != null)
             {
-                refSprite.Color.A = 0.4f;
+                refSprite.Color.A = 0.2f;
             }
         }
         

@@ -100,7 +100,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 			//Set up reflection sprite
 			refSprite = new AnimSprite("Minions.Pengiun.WalkAnim", 19, 2);
 			refSprite.OffsetY = -(int)refSprite.Quad.S.Y;
-			refSprite.initAnim("Minions.Pengiun.WalkAnim", 12, .1f);
+			refSprite.initAnim("Minions.Pengiun.WalkAnim", 19, .1f);
 			refSprite.addAnim("Walk.Left", new Int32[] { 0, 1, 2, 1, 3, 4, 5, 4, 6, 7, 8, 7, 9, 10, 11, 10 }, 1);
 			refSprite.addAnim("Walk.Right", new Int32[] { 0, 1, 2, 1, 3, 4, 5, 4, 6, 7, 8, 7, 9, 10, 11, 10 }, 1);
 			refSprite.addAnim("Walk.Down", new Int32[] { 12, 13, 12, 14, 15, 13, 12, 14 }, 1);
@@ -630,7 +630,8 @@ namespace RalveBex.Game.Puzzle.Creatures
 								{
 									dir = originaldir;
 									setDirAnim();
-									addDustCloud(destTile);
+									if (destTile != null)
+										addDustCloud(destTile);
 								}
 								mvType = 0;
 							}

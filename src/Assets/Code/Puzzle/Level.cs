@@ -243,7 +243,7 @@ namespace RalveBex.Game.Puzzle
 			string[] rows = row.Split(new char[]{','});
 			foreach(string r in rows) {
 				if(ignoreTerrain) {
-					if(r.Substring(1).StartsWith(id)) {
+					if(r.Length > 0 && r.Substring(1).StartsWith(id)) {
 						return true;
 					}
 				}

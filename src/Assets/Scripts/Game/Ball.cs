@@ -151,7 +151,7 @@ namespace RalveBex.Game.Puzzle.Objects
             }
 
             splashImg.X = (int)(pos.X) + 39 - splashImg.getWidth() / 2;
-            splashImg.Y = (int)(pos.Y) + 39 - splashImg.getWidth() / 2;
+            splashImg.Y = (int)(pos.Y) + 39 - splashImg.getHeight() / 2;
 
             if (crushed)
             {

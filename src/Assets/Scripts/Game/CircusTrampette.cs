@@ -106,10 +106,15 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
                 {
                     endTile = newTile.getTile(tempDir);
 
-                    if (endTile != null && !newTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                    if (endTile != null && !endTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
                         min.setDestTile(endTile);
                     else
-                        min.setDestTile(newTile);
+                    {
+                        if (newTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                            min.setDestTile(parentTile);
+                        else
+                            min.setDestTile(newTile);
+                    }
                 }
                 else
                     min.setDestTile(newTile);
@@ -167,10 +172,15 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
                 {
                     endTile = newTile.getTile(tempDir);
 
-                    if (endTile != null && !newTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                    if (endTile != null && !endTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
                         return endTile;
                     else
-                        return newTile;
+                    {
+                        if (newTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                            return parentTile;
+                        else
+                            return newTile;
+                    }
                 }
                 else
                     return newTile;

@@ -60,6 +60,7 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
         {
             dir = originalDir;
             srcB = false;
+            triggered = false;
             if (dir > 3)
             {
                 dir -= 4;

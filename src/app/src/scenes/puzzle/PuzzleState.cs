@@ -589,7 +589,7 @@ namespace RalveBex
                                         if(angle>135 && angle<=225) direc = 2;
                                         if(angle>225 && angle<=315) direc = 3;
 
-                                        if(selArrow != 4){
+                                        if(ac.getArrowType() != 4){
                                             while(ac.getDirection() != direc){
                                                 ac.rotateOnce();
                                             }
@@ -629,6 +629,7 @@ namespace RalveBex
                                     SoundManager.PlaySound("sound.tap");
                                     usedArrows[ac.getArrowType()]--;
                                     ac.removeSprite();
+                                    createdArrows.Remove(ac);
                                     tmp2.setObj(null);
                                     tmp2.HideDeleteSprite(gameNode);
 
@@ -765,7 +766,7 @@ namespace RalveBex
             if(showName){
                 fadeTimer += dt;
                 if(fadeTimer > NAME_FADE_START){
-                    if(fadeTimer < NAME_FADE_OUT){
+                    if(fadeTimer - dt < NAME_FADE_OUT){
                         alpha = 1f-(fadeTimer-NAME_FADE_START)/(NAME_FADE_OUT-NAME_FADE_START);
                         if(alpha < 0f){
                             alpha = 0f;
@@ -1364,6 +1365,7 @@ namespace RalveBex
                     a.removeSprite();
                     a.getParent().setObj(null);
                 }
+                createdArrows.Clear();
                 for(int i = 0; i< usedArrows.Length; i++){
                     usedArrows[i]=0;
                 }

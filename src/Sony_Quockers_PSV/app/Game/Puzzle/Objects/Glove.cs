@@ -183,6 +183,10 @@ namespace RalveBex.Game.Puzzle.Objects
         {
             this.glvSprite.X = this.pos.X;
             this.glvSprite.Y = this.pos.Y;
+            this.armSprite.X = this.armStartPos.X;
+            this.armSprite.Y = this.armStartPos.Y;
+            punching = false;
+            punchOut = false;
         }
     }
 }

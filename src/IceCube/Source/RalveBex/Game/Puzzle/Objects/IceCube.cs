@@ -89,10 +89,10 @@ namespace RalveBex.Game.Puzzle.Objects
             base.Update( dt );
 
             crushImg.X = (int) pos.X + ICE_CRUSH_OFF_X+39 - crushImg.getWidth() / 2;
-            crushImg.Y = (int) pos.Y + ICE_CRUSH_OFF_Y+39 - crushImg.getWidth() / 2;
+            crushImg.Y = (int) pos.Y + ICE_CRUSH_OFF_Y+39 - crushImg.getHeight() / 2;
 
             splashImg.X = (int) pos.X+39 - splashImg.getWidth() / 2;
-            splashImg.Y = (int) pos.Y + 39 - splashImg.getWidth() / 2;
+            splashImg.Y = (int) pos.Y + 39 - splashImg.getHeight() / 2;
 
             if( crushed ) {
                 if( !endCrushAnim ) {

@@ -288,13 +288,13 @@ namespace RalveBex.Game.Puzzle
                     }
                 }
 
-                if (curPage > totalPages)
-                {
-                    curPage = totalPages;
-                    closed = true;
-                }
-
                 gesture.Handled = true;
+            }
+
+            if (curPage > totalPages)
+            {
+                curPage = totalPages;
+                closed = true;
             }
 
             if (pagesUpdated)
