@@ -92,6 +92,11 @@ namespace PenguinParty.Tests
             Assert.DoesNotContain("play:", afterOptions); // no tap sound, no world music
             Assert.Contains("EnableMusic:False", Game.ReadSave());
             Assert.Contains("EnableSfx:False", Game.ReadSave());
+
+            // a large save is still being written when the second switch asks for the next one
+            SaveWith("Pad:" + new string('x', 2000000));
+            Game.Run(Start + Options + MusicSwitch + Sfx);
+            Assert.Contains("EnableSfx:False", Game.ReadSave());
         }
 
         [Fact]

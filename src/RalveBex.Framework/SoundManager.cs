@@ -174,6 +174,7 @@ namespace RalveBex.Framework
                 curSongPlayer.Dispose();
                 curSongPlayer = null;
             }
+            curSong = null;
         }
 
         internal static void ResetSfxPrevents()

@@ -452,10 +452,10 @@ namespace PenguinPanic
             int nodeCount = 0;
             foreach (String line in nodeLines)
             {
-                if (line.Split(':').Length == 2)
+                if (line.Split(new char[]{':'}, 2).Length == 2)
                 {
-                    String paramName = line.Split(':')[0];
-                    String paramValue = line.Split(':')[1];
+                    String paramName = line.Split(new char[]{':'}, 2)[0];
+                    String paramValue = line.Split(new char[]{':'}, 2)[1];
                     if (paramName.Equals(PARAM_WORLD_ID))
                     {
                         pack.id = int.Parse(paramValue);

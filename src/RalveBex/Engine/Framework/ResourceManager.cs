@@ -610,6 +610,7 @@ namespace RalveBex.Framework
                     tempWorldMusic = new Bgm("/Application/Resources/Sound/Music/PP-Title.mp3");
                     break;
                 case 1:
+                    tempWorldMusic.Dispose();
                     return;
                 case 2:
                     tempWorldMusic.Dispose();

@@ -210,7 +210,7 @@ namespace PenguinPanic
 				unlockables [extraId] = EXTRA_ACTIVE;
 			}
 			
-			foreach (string eId in unlockables.Keys) {
+			foreach (string eId in new List<string>(unlockables.Keys)) {
 				if (eId != extraId) {
 					if (unlockables [eId] == EXTRA_ACTIVE) {
 						unlockables [eId] = EXTRA_BOUGHT;

@@ -69,7 +69,7 @@ namespace RalveBex.Game
 
         internal static double AngleBetweenInDegrees(Vector2 startPos, Vector2 endPos)
         {
-            return (AngleBetween(startPos, endPos) * 57.32483884916722);
+            return (AngleBetween(startPos, endPos) * (180 / Math.PI));
         }
 
         internal static double normaliseAngle(double angle)
@@ -89,7 +89,7 @@ namespace RalveBex.Game
 
         internal static double toRadians(double angle)
         {
-            return (angle * 0.017444445027245417);
+            return (angle * (Math.PI / 180));
         }
 
         internal static float distanceBetweenPoints(Vector2 posA, Vector2 posB)

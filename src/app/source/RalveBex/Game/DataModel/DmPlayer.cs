@@ -44,6 +44,7 @@ namespace RalveBex.Game.DataModel
         private Dictionary<string, string> attrs = new Dictionary<string, string>();
         private Thread tr = null;
         private string trLock = "Lock";
+        private string saveText = null; // the data to write next, taken on the main thread
 
         private const string VERSION_KEY = "Version";
         private const int VERSION = 1;
@@ -189,6 +190,10 @@ namespace RalveBex.Game.DataModel
         internal void saveData()
         {
             saving = true;
+            lock(trLock)
+            {
+                saveText = DataToString();
+            }
 
             if (tr != null)
             {
@@ -200,6 +205,7 @@ namespace RalveBex.Game.DataModel
             else
             {
                 tr = new Thread(saveDataThread);
+                tr.IsBackground = true;
                 tr.Start();
             }
         }
@@ -210,7 +216,12 @@ namespace RalveBex.Game.DataModel
             
             while (true)
             {
-                byte[] bin = GetBytes(DataToString());
+                byte[] bin;
+                lock(trLock)
+                {
+                    bin = GetBytes(saveText);
+                    saveText = null;
+                }
 
                 using (FileStream stream = File.Open(TEMP_FILE, FileMode.OpenOrCreate))
                 {
@@ -227,7 +238,8 @@ namespace RalveBex.Game.DataModel
 
                 lock(trLock)
                 {
-                    Monitor.Wait(trLock);
+                    if (saveText == null)
+                        Monitor.Wait(trLock);
                 }
                 saving = true;
             }
@@ -325,10 +337,10 @@ namespace RalveBex.Game.DataModel
                     }
                     else
                     {
-                        if (ln.Split(':').Length == 2)
+                        if (ln.Split(new char[]{':'}, 2).Length == 2)
                         {
-                            string attrName = ln.Split(':')[0];
-                            string attrVal = ln.Split(':')[1];
+                            string attrName = ln.Split(new char[]{':'}, 2)[0];
+                            string attrVal = ln.Split(new char[]{':'}, 2)[1];
                             addAttr(attrName, attrVal);
                         }
                     }
