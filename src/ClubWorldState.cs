@@ -166,8 +166,8 @@ namespace RalveBex
                 {
                     Sprite but = new Sprite("Buttons.WorldLocked");
                     but.CenterSprite();
-                    but.Position = new Vector2(worldTouch[world].X + worldOrigin[1].X,
-                                                   worldTouch[world].Y + worldOrigin[1].Y - ResourceManager.getTexture("Buttons.WorldLocked").Height/2);
+                    but.Position = new Vector2(worldTouch[world].X + worldOrigin[world].X,
+                                                   worldTouch[world].Y + worldOrigin[world].Y - ResourceManager.getTexture("Buttons.WorldLocked").Height/2);
                     but.Scale = new Vector2(finalLockScale, finalLockScale);
                     AddChild(but);
                 }

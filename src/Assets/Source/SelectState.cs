@@ -116,7 +116,7 @@ namespace RalveBex
 			if (gesture.Handled)
 				return;
 
-			if (Game.Common.Contains(backTouch, gesture.Position))
+			if (gesture.Type == GestureType.Tap && Game.Common.Contains(backTouch, gesture.Position))
 			{
 				SoundManager.PlaySound("sound.tap");
 				MainGame.setState(5);

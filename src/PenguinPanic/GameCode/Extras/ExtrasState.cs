@@ -96,7 +96,7 @@ namespace RalveBex
             leftTouch = new Rectangle(
                 swipeLeft.X - swipeLeft.TextureInfo.Texture.Width / 2,
                 swipeLeft.Y - exSprites[0].Height / 2,
-                swipeLeft.X + swipeRight.TextureInfo.Texture.Width / 2,
+                swipeLeft.X + swipeLeft.TextureInfo.Texture.Width / 2,
                 exSprites[0].Height
                 );
 

@@ -102,7 +102,7 @@ namespace RalveBex.Framework.UI
             defaultTouch = new Rectangle((int)defaultPos.X, (int)defaultPos.Y, ResourceManager.getTexture("Poleroids.Default").Width, ResourceManager.getTexture("Poleroids.Default").Height);
             circusTouch = new Rectangle((int)circusPos.X, (int)circusPos.Y, ResourceManager.getTexture("Poleroids.Circus").Width, ResourceManager.getTexture("Poleroids.Circus").Height);
             clubTouch = new Rectangle((int)clubPos.X, (int)clubPos.Y, ResourceManager.getTexture("Poleroids.Club").Width, ResourceManager.getTexture("Poleroids.Club").Height);
-            backTouch = new Rectangle((int)(backPos.X - ResourceManager.getTexture("Buttons.Back").Width / 2), (int)(backPos.Y - ResourceManager.getTexture("Buttons.Back").Width / 2), ResourceManager.getTexture("Buttons.Back").Width, ResourceManager.getTexture("Buttons.Back").Height);
+            backTouch = new Rectangle((int)(backPos.X - ResourceManager.getTexture("Buttons.Back").Width / 2), (int)(backPos.Y - ResourceManager.getTexture("Buttons.Back").Height / 2), ResourceManager.getTexture("Buttons.Back").Width, ResourceManager.getTexture("Buttons.Back").Height);
 
             //Create sprites
             buttons = new List<PenguinPanic.Sprite>();

@@ -307,6 +307,7 @@ namespace RalveBex
 				{
 					if (forceAlpha)
 					{
+						alpha = 0;
 						switch (curStat)
 						{
 							case 1:
