@@ -216,12 +216,13 @@ namespace RalveBex.Game.DataModel
             
             while (true)
             {
-                byte[] bin;
+                string text;
                 lock(trLock)
                 {
-                    bin = GetBytes(saveText);
+                    text = saveText;
                     saveText = null;
                 }
+                byte[] bin = GetBytes(text);
 
                 using (FileStream stream = File.Open(TEMP_FILE, FileMode.OpenOrCreate))
                 {
