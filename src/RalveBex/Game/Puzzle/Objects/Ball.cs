@@ -326,19 +326,19 @@ namespace RalveBex.Game.Puzzle.Objects
                 {
                     switch (dir)
                     {
-                        case TileObj.MY_UP:
+                        case Common.UP:
                             sprite.setAnim("Roll.Up");
                             sprite.setAnimTimer(1.0f / 16.0f);
                             break;
-                        case TileObj.MY_LEFT:
+                        case Common.LEFT:
                             sprite.setAnim("Roll.Left");
                             sprite.setAnimTimer(1.0f / 16.0f);
                             break;
-                        case TileObj.MY_RIGHT:
+                        case Common.RIGHT:
                             sprite.setAnim("Roll.Right");
                             sprite.setAnimTimer(1.0f / 16.0f);
                             break;
-                        case TileObj.MY_DOWN:
+                        case Common.DOWN:
                             sprite.setAnim("Roll.Down");
                             sprite.setAnimTimer(1.0f / 16.0f);
                             break;

@@ -14,7 +14,7 @@ namespace RalveBex.Game.Puzzle.Objects
         string texture;
         Vector2 pos;
 
-        public Target(Tile parent) : base(TARGET, parent) 
+        public Target(Tile parent) : base(CIRCUS_TARGET, parent) 
         {
             texture = "Tiles.Objs.Target";
             pos = new Vector2(parentTile.getPos().X, parentTile.getPos().Y);

@@ -15,12 +15,6 @@ namespace RalveBex.Game.Puzzle.Objects
 		public const int CIRCUS_CANNON = 8;
 		public const int CIRCUS_TARGET = 9;
 		public const int CIRCUS_GLOVE = 10;
-		public const int TARGET = CIRCUS_TARGET;
-
-		public const int MY_UP = Common.UP;
-		public const int MY_RIGHT = Common.RIGHT;
-		public const int MY_DOWN = Common.DOWN;
-		public const int MY_LEFT = Common.LEFT;
 		
 		protected Tile parentTile; //This only references the parent tile in order to gain access to location.
 		
