@@ -110,7 +110,7 @@ namespace RalveBex.Game.Puzzle.Objects
 
         public override void Update(float dt)
         {
-            if (curTile.getObj() != null && curTile.getObj().getType() == Tile.ARROW && ((Arrow)curTile.getObj()).getArrowType() == Arrow.CTRAMPETTE)
+            if (curTile.getObj() != null && curTile.getObj().getType() == Tile.ARROW && ((Arrow)curTile.getObj()).getArrowType() == Arrow.ARROW_TRAMPETTE)
             {
                 mvType = Tile.ROLLING;
                 if (destTile == null)
@@ -135,7 +135,7 @@ namespace RalveBex.Game.Puzzle.Objects
 				{
                     this.dir = tempDir;
 					Arrow arrow = (Arrow) curTile.getObj();
-                    if (arrow.getArrowType() == Arrow.CTRAMPETTE) {
+                    if (arrow.getArrowType() == Arrow.ARROW_TRAMPETTE) {
 						arrow.processMinionMove(this);
 					}
 				}

@@ -18,7 +18,6 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
         public const int ARROW_FLIP = 2;
         public const int ARROW_MELT = 3;
         public const int ARROW_TRAMPETTE = 4;
-        public const int CTRAMPETTE = ARROW_TRAMPETTE;
 
         protected String textureName;
         protected Node node;

@@ -23,7 +23,7 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
         Boolean pleaseDelete = false;
 		
         public CircusTrampette(Node node, Tile parent, int dir)
-            : base(node, parent, dir, CTRAMPETTE)
+            : base(node, parent, dir, ARROW_TRAMPETTE)
         {
             this.originalDir = dir;
             
