@@ -411,13 +411,13 @@ namespace RalveBex.Game.Puzzle.Creatures
 				Arrow arrow = (Arrow)curTile.getObj();
 
 				//Dizzy cannot respond to arrows usually but of the arrow is axis must process
-				if (mvType != 3 || arrow.getArrowType() == -10)
+				if (mvType != 3 || arrow.getArrowType() == Arrow.ARROW_CIRCUS_GLOVE)
 				{
 					arrow.processMinionMove(this);
 					arrowMoved = true;
 
 					//Set movement direction to match arrow direction, but axis would be a different dir everytime
-					if (arrow.getArrowType() != -10)
+					if (arrow.getArrowType() != Arrow.ARROW_CIRCUS_GLOVE)
 					{
 						setDirAnim();
 					}

@@ -26,7 +26,7 @@ namespace RalveBex.Game.Puzzle.Objects
 
         Tile targetTile = null;
 
-        public Cannon(Tile parent, int facingDir) : base(null, parent, facingDir, -8)
+        public Cannon(Tile parent, int facingDir) : base(null, parent, facingDir, ARROW_CANNON)
         {
             this.texture = "Tiles.Objs.Cannon";
             pos = new Vector2(parentTile.getPos().X + TILE_OFFX, parentTile.getPos().Y + TILE_OFFY);

@@ -13,7 +13,7 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
         private Glove       glove;
 
         public CircusGloveArrow(Glove glv, Tile parent, int dir)
-            :base(null, parent, dir,  -10)
+            :base(null, parent, dir,  ARROW_CIRCUS_GLOVE)
         {
             textureName = "Tiles.Objs.Clown.Cross";
             this.glove = glv;
