@@ -582,7 +582,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 
 			if (t != null)
 			{
-				if (t.getObj() != null && t.getObj().getType() == 2 && ((Arrow)t.getObj()).isArrowActive())
+				if (t.getObj() != null && t.getObj().getType() == TileObj.ARROW && ((Arrow)t.getObj()).isArrowActive())
 				{
 					Arrow a = (Arrow)t.getObj();
 					resultDir = a.getDirection();

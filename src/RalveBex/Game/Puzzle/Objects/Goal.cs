@@ -37,7 +37,7 @@ namespace RalveBex.Game.Puzzle.Objects
         private static int FISH_WIDTH = 52;
         private static int FISH_HEIGHT = 51;
 
-        public Goal(Tile parent) : base(3, parent)
+        public Goal(Tile parent) : base(GOAL, parent)
         {
             water = "Tiles.Objs.Fish.Water";
             fishWater = "Tiles.Objs.Fish.AboveWater";

@@ -21,7 +21,7 @@ namespace RalveBex.Game.Puzzle.Objects {
 		
 		private bool spawned = false;
 
-        public IceSpawner(Tile parent) : base(7, parent) {
+        public IceSpawner(Tile parent) : base(ICECUBE, parent) {
 			texture = "Tiles.Objs.Ice";
 			pos = new Vector2 (parentTile.getPos().X,parentTile.getPos().Y);
 			iceSrc = new Rectangle (0, 0, 79, 79);

@@ -36,7 +36,7 @@ namespace RalveBex.Game.Puzzle.Objects
         private static int FISH_WIDTH = 52;
         private static int FISH_HEIGHT = 51;
         
-		public Pickup(Tile parent) : base(4, parent)
+		public Pickup(Tile parent) : base(PICKUP, parent)
 		{
             int packRandRange = 0;
             if (MainGame.getCurPack() == 0)

@@ -9,7 +9,7 @@ namespace RalveBex.Game.Puzzle.Objects {
         private string texture;
         private Vector2 pos;
 
-        public Rock(Tile parent) : base(5, parent) {
+        public Rock(Tile parent) : base(ROCK, parent) {
             int ind = 1 + Common.random.Next(3);
             texture = "Tiles.Objs.Rock" + ind;
             pos = new Vector2(parentTile.getPos().X, parentTile.getPos().Y);

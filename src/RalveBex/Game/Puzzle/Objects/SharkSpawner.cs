@@ -18,7 +18,7 @@ namespace RalveBex.Game.Puzzle.Objects
 
         private int facingDir;
 
-        public SharkSpawner(Tile parent, int facingDir) : base(6, parent)
+        public SharkSpawner(Tile parent, int facingDir) : base(SHARKSPAWNER, parent)
         {
             this.facingDir = facingDir;
             pos = new Vector2(parentTile.getPos().X + (Level.TILE_SIZE / 2) - (Level.TILE_SIZE / 2), parentTile.getPos().Y);

@@ -28,7 +28,7 @@ namespace RalveBex.Game.Puzzle.Objects
         private int facingDir;
         private float angle;
 
-        public Spawner (Tile parent) : base(1, parent)
+        public Spawner (Tile parent) : base(SPAWNER, parent)
 		{
             texture = "Tiles.Objs.Spawner";
 

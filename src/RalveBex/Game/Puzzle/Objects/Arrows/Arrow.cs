@@ -32,7 +32,7 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
 
         protected bool arrowActive;
 
-		public Arrow (Node node, Tile parent, int dir, int arrowType) : base(2, parent)
+		public Arrow (Node node, Tile parent, int dir, int arrowType) : base(ARROW, parent)
 		{
             this.node = node;
             this.dir = dir;
