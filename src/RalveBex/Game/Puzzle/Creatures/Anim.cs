@@ -29,7 +29,7 @@ namespace RalveBex.Game.Puzzle.Creatures
         
         public int GetMinionType()
         {
-            return -1;
+            return Common.MINION_ANIM;
         }
         
 		public void ProcessTurnOver()

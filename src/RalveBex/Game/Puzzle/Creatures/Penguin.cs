@@ -72,7 +72,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 		//Determines what type of minion this is
 		public int GetMinionType()
 		{
-			return 0;
+			return Common.MINION_PENGUIN;
 		}
 
 		public Penguin(Tile parentTile, int dir)
@@ -389,7 +389,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 					List<Minion> tmp = PuzzleState.Instance.getMinions();
 					foreach (Minion m in tmp)
 					{
-						if (m.GetMinionType() == 2)
+						if (m.GetMinionType() == Common.MINION_ICECUBE)
 						{
 							IceCubeGeneric crate = (IceCubeGeneric)m;
 							if (m.GetTile() == curTile.getTile(dir) && !crate.isSunk())

@@ -22,7 +22,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 
         public int GetMinionType()
         {
-            return 1;
+            return Common.MINION_SHARK;
         }
 
         int maxFrame = 0;

@@ -225,7 +225,7 @@ namespace RalveBex.Game.Puzzle.Objects
         }
 
         public int GetMinionType() {
-		    return 2;
+		    return Common.MINION_ICECUBE;
 	    }
 
         public abstract void removeReflection(Node node);
