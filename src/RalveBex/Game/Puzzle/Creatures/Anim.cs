@@ -118,7 +118,7 @@ namespace RalveBex.Game.Puzzle.Creatures
         
 		public int getMoveType()
 		{
-            return -1;
+            return Common.MOVE_NONE;
 		}
         
 		public int getDirection()

@@ -19,7 +19,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 	public class Penguin : Minion, GameObj, IHasY
 	{
 		private static Dictionary<string, Texture2D> loadCostumes = new Dictionary<string, Texture2D>();
-		private int mvType = 0;
+		private int mvType = Common.MOVE_WALK;
 		private int mvExpire = 0;
 		private int penValue = 1;
 		private String moveType = "Walk";
@@ -381,7 +381,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 				curTile = destTile;
 			}
 
-			if (mvType == 3)
+			if (mvType == Common.MOVE_GLOVE_SLIDE)
 			{
 				//Check if tile in this dir has a crate
 				if (curTile.getTile(dir) != null)
@@ -395,7 +395,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 							if (m.GetTile() == curTile.getTile(dir) && !crate.isSunk())
 							{
 								dir = originaldir;
-								mvType = 0;
+								mvType = Common.MOVE_WALK;
 								setDirAnim();
 								processNextTile();
 								return;
@@ -411,7 +411,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 				Arrow arrow = (Arrow)curTile.getObj();
 
 				//Dizzy cannot respond to arrows usually but of the arrow is axis must process
-				if (mvType != 3 || arrow.getArrowType() == Arrow.ARROW_CIRCUS_GLOVE)
+				if (mvType != Common.MOVE_GLOVE_SLIDE || arrow.getArrowType() == Arrow.ARROW_CIRCUS_GLOVE)
 				{
 					arrow.processMinionMove(this);
 					arrowMoved = true;
@@ -435,10 +435,10 @@ namespace RalveBex.Game.Puzzle.Creatures
 				{
 					destTile = null;
 					//If a circus one we want to give up at this point if blocked
-					if (mvType == 3 && !arrowMoved)
+					if (mvType == Common.MOVE_GLOVE_SLIDE && !arrowMoved)
 					{
 						dir = originaldir;
-						mvType = 0;
+						mvType = Common.MOVE_WALK;
 						setDirAnim();
 						processNextTile();
 						return;
@@ -450,10 +450,10 @@ namespace RalveBex.Game.Puzzle.Creatures
 			//Extra dizzy check - dizzy uses same logic as twirl but type is different because buff values are different
 			if (!arrowMoved && destTile == null)
 			{
-				if (mvType == 3)
+				if (mvType == Common.MOVE_GLOVE_SLIDE)
 				{
 					dir = originaldir;
-					mvType = 0;
+					mvType = Common.MOVE_WALK;
 					processNextTile();
 					return;
 				}
@@ -619,21 +619,21 @@ namespace RalveBex.Game.Puzzle.Creatures
 				if (MainGame.TurnState.isTurnOver())
 				{
 					//Dizzy lasts duration of movement not turn
-					if (mvType != 3)
+					if (mvType != Common.MOVE_GLOVE_SLIDE)
 					{
 						if (mvExpire > 0)
 						{
 							mvExpire--;
 							if (mvExpire == 0)
 							{
-								if (mvType == 2)
+								if (mvType == Common.MOVE_CANNON_FLY)
 								{
 									dir = originaldir;
 									setDirAnim();
 									if (destTile != null)
 										addDustCloud(destTile);
 								}
-								mvType = 0;
+								mvType = Common.MOVE_WALK;
 							}
 						}
 					}
@@ -655,7 +655,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 				if (destTile == null)
 				{
 					//Jumping when idle
-					if (getMoveType() == 1)
+					if (getMoveType() == Common.MOVE_HOP)
 					{
 						float MAX = 60;
 
@@ -666,7 +666,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 						sprite.X = curTile.getPos().X;
 						sprite.Y = curTile.getPos().Y + MAX + PENG_WIDTH - PENG_HEIGHT;
 					}
-					else if (getMoveType() == 3)
+					else if (getMoveType() == Common.MOVE_GLOVE_SLIDE)
 					{
 						//Dizzy has slight animation variance but no update due to piggy backing off the movement
 					}
@@ -691,7 +691,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 			}
 			else
 			{
-				if (getMoveType() == 0)
+				if (getMoveType() == Common.MOVE_WALK)
 				{
 					sprite.UpdateAnim(dt);
 					refSprite.UpdateAnim(dt);
@@ -749,7 +749,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 						shadowSprite.Y = sprite.Y - 5;
 					}
 				}
-				if (getMoveType() == 3)
+				if (getMoveType() == Common.MOVE_GLOVE_SLIDE)
 				{
 					int str = dir;
 					dir = originaldir;
@@ -833,7 +833,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 						shadowSprite.Y = spriteDizzy.Y - 5;
 					}
 				}
-				else if (getMoveType() == 1)
+				else if (getMoveType() == Common.MOVE_HOP)
 				{
 					float MAX = 60;
 
@@ -850,7 +850,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 						shadowSprite.Y = (int)(curTile.getPos().Y + (destTile.getPos().Y - curTile.getPos().Y) * MainGame.TurnState.TurnTime) + PENG_WIDTH - PENG_HEIGHT + 15;
 					}
 				}
-				else if (getMoveType() == 2) //Circus update
+				else if (getMoveType() == Common.MOVE_CANNON_FLY) //Circus update
 				{
 					float MAX = 120;
 
@@ -896,7 +896,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 				}
 				costumes[i].X = sprite.X + offViaOffX;
 				costumeRefs[i].X = sprite.X + offViaOffX;
-				if (getMoveType() == 3)
+				if (getMoveType() == Common.MOVE_GLOVE_SLIDE)
 				{
 					costumes[i].X = spriteDizzy.X + offViaOffX;
 					costumeRefs[i].X = spriteDizzy.X + offViaOffX;
@@ -908,7 +908,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 				}
 				costumes[i].Y = sprite.Y + offViaOffY;
 				costumeRefs[i].Y = sprite.Y + refOffset + refSprite.TextureInfo.Texture.Height / 2 - offViaOffY - costumeRefs[i].TextureInfo.Texture.Height;//Assume halved tex area
-				if (getMoveType() == 3)
+				if (getMoveType() == Common.MOVE_GLOVE_SLIDE)
 				{
 						costumes[i].Y = spriteDizzy.Y + offViaOffY;
 						costumeRefs[i].Y = spriteDizzy.Y + refOffset + refSprite.TextureInfo.Texture.Height / 2 - offViaOffY - costumeRefs[i].TextureInfo.Texture.Height;
@@ -1024,7 +1024,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 		{
 			addedSprites.Clear();
 
-			if (getMoveType() == 2)
+			if (getMoveType() == Common.MOVE_CANNON_FLY)
 			{
 				if (dir == 0 || dir == 2)
 				{
@@ -1035,7 +1035,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 					addedSprites.Add(spriteCircusFlySide);
 				}
 			}
-			else if (getMoveType() == 3)
+			else if (getMoveType() == Common.MOVE_GLOVE_SLIDE)
 			{
 				addedSprites.Add(spriteDizzy);
 				addedSprites.Add(spriteDizzyStars);
@@ -1103,19 +1103,19 @@ namespace RalveBex.Game.Puzzle.Creatures
 
 		public bool setMoveType(int moveType, int dir, int expiry)
 		{
-			if (moveType == 3 && mvType != 3 || moveType == 2)
+			if (moveType == Common.MOVE_GLOVE_SLIDE && mvType != Common.MOVE_GLOVE_SLIDE || moveType == Common.MOVE_CANNON_FLY)
 			{
 				originaldir = this.dir;
 			}
 			// Keep dizzy move till end of move - so dont override it
-			if (mvType != 3)
+			if (mvType != Common.MOVE_GLOVE_SLIDE)
 			{
 				mvType = moveType;
 			}
 			this.dir = dir;
 			mvExpire = expiry;
 
-			if (moveType == 2)
+			if (moveType == Common.MOVE_CANNON_FLY)
 			{
 				if (spriteCircusFlyDown == null)
 				{
@@ -1146,7 +1146,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 					spriteCircusFlySide.FlipU = true;
 				}
 			}
-			else if (moveType == 3)
+			else if (moveType == Common.MOVE_GLOVE_SLIDE)
 			{
 				if (spriteDizzy == null)
 				{

@@ -30,7 +30,7 @@ namespace RalveBex.Game.Puzzle.Creatures
         bool attacking = false;
         bool eating = false;
         bool stay = false;
-        int mvType = 0;
+        int mvType = Common.MOVE_WALK;
 
         public Shark(Tile parentTile, int dir)
         {

@@ -119,7 +119,7 @@ namespace RalveBex.Game.Puzzle.Objects
 
             int tempDir = dir;
             if(MainGame.TurnState.isTurnOver())
-                this.mvType = 0;
+                this.mvType = Common.MOVE_WALK;
 
             base.Update(dt);
 

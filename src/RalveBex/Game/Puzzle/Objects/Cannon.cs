@@ -70,7 +70,7 @@ namespace RalveBex.Game.Puzzle.Objects
 		
 	    public override void processMinionMove(Minion min)
         {
-            min.setMoveType(2, getDirection(), 1);
+            min.setMoveType(Common.MOVE_CANNON_FLY, getDirection(), 1);
             min.setDestTile(targetTile);
             SoundManager.PlaySound("sound.arrow.cannon");
         }

@@ -119,7 +119,7 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
 
         public virtual void processMinionMove (Minion min)
         {
-            if (min.setMoveType(0, getDirection(), 0))
+            if (min.setMoveType(Common.MOVE_WALK, getDirection(), 0))
             {
                 min.setDestTile(parentTile.getTile(getDirection()));
                 NotifyUse();

@@ -33,7 +33,7 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
                 glove.punch();
 
                 min.setDestTile(parentTile.getTile(getDirection()));
-                min.setMoveType(3, dir, 0);
+                min.setMoveType(Common.MOVE_GLOVE_SLIDE, dir, 0);
 
                 SoundManager.PlaySound("sound.arrow.punch");
             }
