@@ -696,7 +696,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 					sprite.UpdateAnim(dt);
 					refSprite.UpdateAnim(dt);
 					//Process water
-					if (curTile.getTileType() == 2)
+					if (curTile.getTileType() == Tile.TILE_T_WATER)
 					{
 						if (!onWater)
 						{
@@ -711,7 +711,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 						}
 					}
 
-					if (destTile.getTileType() == 2)
+					if (destTile.getTileType() == Tile.TILE_T_WATER)
 					{
 						if (!onWater)
 						{
@@ -766,7 +766,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 						spriteDizzyStars.FlipU = false;
 					}
 					//Process water for dizzy 
-					if (curTile.getTileType() == 2)
+					if (curTile.getTileType() == Tile.TILE_T_WATER)
 					{
 						if (!onWater)
 						{
@@ -783,7 +783,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 						}
 					}
 
-					if (destTile.getTileType() == 2)
+					if (destTile.getTileType() == Tile.TILE_T_WATER)
 					{
 						if (!onWater)
 						{

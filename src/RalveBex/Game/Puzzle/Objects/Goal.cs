@@ -44,7 +44,7 @@ namespace RalveBex.Game.Puzzle.Objects
             fishUnderwater = "Tiles.Objs.Fish.Underwater";
             ripples = "Tiles.Objs.Fish.Ripples";
             if(MainGame.getThemeResourceId() == 9) {
-                if(parent.getTileType() == 0)
+                if(parent.getTileType() == Tile.TILE_T_BASE)
                 {
                     water = "Tiles.Objs.Fish.CircusWater";
                 }

@@ -102,7 +102,7 @@ namespace RalveBex.Game.Puzzle.Objects
                     destTile = null;
                 }
                 
-                if (curTile.getTileType() == 2)
+                if (curTile.getTileType() == Tile.TILE_T_WATER)
                 {
                     sink = true;
                     SoundManager.PlaySound( "sound.plunge", true );
@@ -137,7 +137,7 @@ namespace RalveBex.Game.Puzzle.Objects
             {
                 t = destTile;
             } 
-            if (t.getTileType() == 2)
+            if (t.getTileType() == Tile.TILE_T_WATER)
             {
                 curTile.fillIce ();
             }
