@@ -24,7 +24,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 		private int penValue = 1;
 		private String moveType = "Walk";
 		private String dirAnimName = "";
-		private float refOffset = 5; //Default offset
+		private float refOffset = PENG_REF_OFFSET; //Default offset
 		//Object containing multiple costumes
 		private List<AnimSprite> costumes = new List<AnimSprite>();
 		//Object containing multiple costume reflections
@@ -95,7 +95,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 
 			// set starting position
 			sprite.X = parentTile.getPos().X + 39 - 39;
-			sprite.Y = parentTile.getPos().Y + 79 - 94;
+			sprite.Y = parentTile.getPos().Y + PENG_WIDTH - PENG_HEIGHT;
 
 			//Set up reflection sprite
 			refSprite = new AnimSprite("Minions.Pengiun.WalkAnim", 19, 2);

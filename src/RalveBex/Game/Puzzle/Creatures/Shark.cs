@@ -26,7 +26,7 @@ namespace RalveBex.Game.Puzzle.Creatures
         }
 
         int maxFrame = 0;
-        public int curOffsetX = 10; // for adjustment of sprite, otherwise, stop moving until end of turn
+        public int curOffsetX = REG_OFFSETX; // for adjustment of sprite, otherwise, stop moving until end of turn
         bool attacking = false;
         bool eating = false;
         bool stay = false;

@@ -47,8 +47,8 @@ namespace RalveBex.Game.Puzzle.Objects
             sprite.addAnim("Roll.Down", new int[] { 0, 14, 13, 12, 11, 10, 9, 8 }, 0);
 
 
-            OFFSETX = (79 - sprite.getWidth()) / 2;
-            OFFSETY = (79 - sprite.getHeight()) / 2;
+            OFFSETX = (Tile.TILE_WIDTH - sprite.getWidth()) / 2;
+            OFFSETY = (Tile.TILE_HEIGHT - sprite.getHeight()) / 2;
 
             sprite.X = parentTile.getPos().X + OFFSETX;
             sprite.Y = parentTile.getPos().Y + OFFSETY;

@@ -30,8 +30,8 @@ namespace RalveBex.Game.Puzzle.Objects
 
             sprite = new SpriteT("Tiles.Objs.Ball", 15, 1);
             sprite.setTile(0, 0);
-            int cOffX = (79 - sprite.getWidth()) / 2;
-            int cOffY = (79 - sprite.getHeight()) / 2;
+            int cOffX = (Tile.TILE_WIDTH - sprite.getWidth()) / 2;
+            int cOffY = (Tile.TILE_HEIGHT - sprite.getHeight()) / 2;
 
             sprite.X = pos.X + cOffX;
             sprite.Y = pos.Y + cOffY;

@@ -24,16 +24,16 @@ namespace RalveBex.Game.Puzzle.Objects {
         public IceSpawner(Tile parent) : base(ICECUBE, parent) {
 			texture = "Tiles.Objs.Ice";
 			pos = new Vector2 (parentTile.getPos().X,parentTile.getPos().Y);
-			iceSrc = new Rectangle (0, 0, 79, 79);
+			iceSrc = new Rectangle (0, 0, Tile.TILE_WIDTH, Tile.TILE_HEIGHT);
 			sprite = new PenguinPanic.Sprite(texture);
-			sprite.X = pos.X + 5;
-			sprite.Y = pos.Y + 5;
+			sprite.X = pos.X + IceCube.OFFSETX;
+			sprite.Y = pos.Y + IceCube.OFFSETY;
 			
 			iceHeight = ResourceManager.getTexture("Tiles.Objs.Ice").Height;
 			
 			refSprite = new PenguinPanic.Sprite(texture);
-			refSprite.X = pos.X + 5;
-			refSprite.Y = pos.Y + 5 - iceHeight;
+			refSprite.X = pos.X + IceCube.OFFSETX;
+			refSprite.Y = pos.Y + IceCube.OFFSETY - iceHeight;
 			refSprite.FlipV = true;
 			refSprite.Color.A = 0.2f;
 		}

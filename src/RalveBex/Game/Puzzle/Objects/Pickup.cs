@@ -55,9 +55,9 @@ namespace RalveBex.Game.Puzzle.Objects
             fishReflect = "Tiles.Objs.Award." + fishType;
             shadow = "Tiles.Objs.Shadow";
             
-			destRectFish = new Vector2(parentTile.getPos().X + (79 - FISH_WIDTH) / 2,
+			destRectFish = new Vector2(parentTile.getPos().X + (Tile.TILE_WIDTH - FISH_WIDTH) / 2,
                                        parentTile.getPos().Y + 15f);
-            shadowPos = new Vector2(parentTile.getPos().X + (79 - SHADOW_WIDTH) / 2,
+            shadowPos = new Vector2(parentTile.getPos().X + (Tile.TILE_WIDTH - SHADOW_WIDTH) / 2,
                                     destRectFish.Y - 25f); 
 		}
 		

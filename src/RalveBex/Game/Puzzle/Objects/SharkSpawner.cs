@@ -24,7 +24,7 @@ namespace RalveBex.Game.Puzzle.Objects
             pos = new Vector2(parentTile.getPos().X + (Level.TILE_SIZE / 2) - (Level.TILE_SIZE / 2), parentTile.getPos().Y);
 
             refSpriteT = new SpriteT("Minions.Shark.SwimAnim", 8, 1);
-            refSpriteT.X = pos.X + 10;
+            refSpriteT.X = pos.X + Shark.REG_OFFSETX;
             refSpriteT.Y = pos.Y + (Level.TILE_SIZE) - 67;
             refSpriteT.setTile(facingDir * 2, 0);
         }
