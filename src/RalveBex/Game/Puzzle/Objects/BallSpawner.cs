@@ -37,8 +37,8 @@ namespace RalveBex.Game.Puzzle.Objects
             sprite.Y = pos.Y + cOffY;
 
             float shadowScale = 0.9f;
-            shadowWidth = (int)(((PixelBuffer)ResourceManager.getTexture("Tiles.Objs.Shadow")).Width * shadowScale);
-            shadowHeight = (int)(((PixelBuffer)ResourceManager.getTexture("Tiles.Objs.Shadow")).Height * shadowScale / 2 - 5);
+            shadowWidth = (int)(ResourceManager.getTexture("Tiles.Objs.Shadow").Width * shadowScale);
+            shadowHeight = (int)(ResourceManager.getTexture("Tiles.Objs.Shadow").Height * shadowScale / 2 - 5);
 
             shadowWidthOffset = sprite.getWidth() / 2 - shadowWidth / 2;
 

@@ -86,7 +86,7 @@ namespace RalveBex.Game.Puzzle.Objects
                      }
                 }
 
-                curHeight = (int) fishWaterSprite.TextureInfo.Texture.Height - (41 - curY);
+                curHeight = fishWaterSprite.TextureInfo.Texture.Height - (41 - curY);
 
                 bobTimer = bobTimerVal;
             }
@@ -94,7 +94,7 @@ namespace RalveBex.Game.Puzzle.Objects
             fishPos.Y = parentTile.getPos().Y + 26.333334f + curY;
 
             fishWaterSprite.X = fishPos.X;
-            fishWaterSprite.Y = fishPos.Y + ( (int) fishWaterSprite.TextureInfo.Texture.Height - curHeight);
+            fishWaterSprite.Y = fishPos.Y + (fishWaterSprite.TextureInfo.Texture.Height - curHeight);
 
             fishUnderwaterSprite.X = fishPos.X;
             fishUnderwaterSprite.Y = fishPos.Y;

@@ -29,7 +29,7 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
             
             textureName = "Arrows.Trampette";
 
-            arrowSrcRect = new Rectangle(0, 0, ((PixelBuffer)ResourceManager.getTexture("Arrows.Trampette")).Width, ((PixelBuffer)ResourceManager.getTexture("Arrows.Trampette")).Height);
+            arrowSrcRect = new Rectangle(0, 0, ResourceManager.getTexture("Arrows.Trampette").Width, ResourceManager.getTexture("Arrows.Trampette").Height);
             xTiles = 1;
             angle = 0.0f;
             origin = new Vector2(arrowSrcRect.Width / 2, arrowSrcRect.Height / 3);
