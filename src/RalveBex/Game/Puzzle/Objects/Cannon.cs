@@ -7,9 +7,6 @@ using RalveBex.Game.Puzzle;
 using RalveBex.Game.Puzzle.Creatures;
 using RalveBex.Framework;
 
-using RalveBex.Game.Puzzle.Creatures;
-using RalveBex.Game.Puzzle;
-
 namespace RalveBex.Game.Puzzle.Objects
 {
     using Arrows;
