@@ -386,8 +386,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 				//Check if tile in this dir has a crate
 				if (curTile.getTile(dir) != null)
 				{
-					List<Minion> tmp = PuzzleState.Instance.getMinions();
-					foreach (Minion m in tmp)
+					foreach (Minion m in PuzzleState.Instance.getMinions())
 					{
 						if (m.GetMinionType() == Common.MINION_ICECUBE)
 						{
