@@ -31,7 +31,7 @@ namespace RalveBex.Game.Puzzle.Objects
             this.pos = new Vector2(parentTile.getPos().X, parentTile.getPos().Y);
             this.armPos = new Vector2(parentTile.getPos().X + 39.5f, parentTile.getPos().Y + 39.5f);
 
-            if (facingDir == 3 || facingDir == 1)
+            if (facingDir == Common.LEFT || facingDir == Common.RIGHT)
             {
                 armPos.Y -= ResourceManager.getTexture("Tiles.Objs.Clown.GloveArm").Height / 2f;
             }
@@ -132,28 +132,28 @@ namespace RalveBex.Game.Puzzle.Objects
 
                     switch (this.facingDir)
                     {
-                        case 1:
+                        case Common.RIGHT:
                             this.glvPos.X += PUNCH_DIST * pt;
                             if (pt > .8f)
                             {
                                 this.armPos.X += ARM_DIST * ((pt - .8f) / (.2f));
                             }
                             break;
-                        case 3:
+                        case Common.LEFT:
                             this.glvPos.X -= PUNCH_DIST * pt;
                             if (pt > .8f)
                             {
                                 this.armPos.X -= ARM_DIST * ((pt - .8f) / (.2f));
                             }
                             break;
-                        case 0:
+                        case Common.UP:
                             this.glvPos.Y += PUNCH_DIST * pt;
                             if (pt > .8f)
                             {
                                 this.armPos.Y += ARM_DIST * ((pt - .8f) / (.2f));
                             }
                             break;
-                        case 2:
+                        case Common.DOWN:
                             this.glvPos.Y -= PUNCH_DIST * pt;
                             if (pt > .8f)
                             {

@@ -39,10 +39,10 @@ namespace RalveBex.Game.Puzzle.Objects
         {
             hitCount = new Dictionary<int,int>();
 
-            hitCount.Add( 0, 0 );
-            hitCount.Add( 2, 0 );
-            hitCount.Add( 3, 0 );
-            hitCount.Add( 1, 0 );
+            hitCount.Add( Common.UP, 0 );
+            hitCount.Add( Common.DOWN, 0 );
+            hitCount.Add( Common.LEFT, 0 );
+            hitCount.Add( Common.RIGHT, 0 );
 
             curTile = tile;
             pos = new Vector2 (tile.getPos().X, tile.getPos().Y);
