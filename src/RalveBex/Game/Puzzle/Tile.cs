@@ -36,22 +36,6 @@ namespace RalveBex.Game.Puzzle
         public const int GRID_X = 6;
         public const int GRID_Y = 9;
 
-        public const int WATER_TILE = TILE_T_WATER;
-        public const int ICE = TILE_T_WATER;
-        public const int ICE_SIZE = TILE_WIDTH;
-
-        public const int NORTH_DIR = Common.UP;
-        public const int EAST_DIR = Common.RIGHT;
-        public const int SOUTH_DIR = Common.DOWN;
-        public const int WEST_DIR = Common.LEFT;
-
-        public const int ARROW = TileObj.ARROW;
-        public const int BALL = TileObj.ICECUBE;
-        public const int TARGET = TileObj.CIRCUS_TARGET;
-
-        public const int ROLLING = Common.MOVE_HOP;
-        public const int HOTSTUFF = Common.MINION_ICECUBE;
-
         private int type = 0;
 
         private Vector2 pos;

@@ -70,7 +70,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 			}
             destTile = curTile.getTile(dir);
 			//if can't get to destTile, move in next direction
-            if(destTile != null && destTile.getTileType() != Tile.WATER_TILE){
+            if(destTile != null && destTile.getTileType() != Tile.TILE_T_WATER){
 				destTile = null;
 			}
             if(destTile == null)
@@ -79,7 +79,7 @@ namespace RalveBex.Game.Puzzle.Creatures
                 for (int i = 3; i < 7; i++)
                 {
                     Tile tempTile = curTile.getTile((dir + i) % 4);
-                    if(tempTile != null && tempTile.getTileType() == Tile.WATER_TILE)
+                    if(tempTile != null && tempTile.getTileType() == Tile.TILE_T_WATER)
                     {
                         dirFailCount++;
                     }
@@ -89,7 +89,7 @@ namespace RalveBex.Game.Puzzle.Creatures
                     for (int i = 3; i < 7; i++)
                     {
                         Tile tempTile = curTile.getTile((dir + i) % 4);
-                        if (tempTile != null && tempTile.getTileType() == Tile.WATER_TILE)
+                        if (tempTile != null && tempTile.getTileType() == Tile.TILE_T_WATER)
                         {
                             dir = (dir + i) % 4;
                             break;
@@ -100,7 +100,7 @@ namespace RalveBex.Game.Puzzle.Creatures
                 {
 					int newDir = -1;
 					Tile tempTile = curTile.getTile ((dir+1)%4);
-					if (tempTile != null && tempTile.getTileType () == Tile.WATER_TILE) {
+					if (tempTile != null && tempTile.getTileType () == Tile.TILE_T_WATER) {
 						newDir = (dir+1)%4;
 					}
 					if (newDir == -1) {
@@ -117,7 +117,7 @@ namespace RalveBex.Game.Puzzle.Creatures
                 destTile = curTile.getTile(dir);
                 setDirAnim();
             }
-            if(destTile != null && destTile.getTileType() != Tile.WATER_TILE){
+            if(destTile != null && destTile.getTileType() != Tile.TILE_T_WATER){
 				destTile = null;
 			}
         }
@@ -139,16 +139,16 @@ namespace RalveBex.Game.Puzzle.Creatures
 			sprite.setAnimImg ("Minions.Shark.SwimAnim", 8, false);
             switch (dir)
             {
-                case Tile.WEST_DIR:
+                case Common.LEFT:
                     sprite.setAnim("Walk.Left");
                     break;
-                case Tile.NORTH_DIR:
+                case Common.UP:
                     sprite.setAnim("Walk.Up");
                     break;
-                case Tile.SOUTH_DIR:
+                case Common.DOWN:
                     sprite.setAnim("Walk.Down");
                     break;
-                case Tile.EAST_DIR:
+                case Common.RIGHT:
                     sprite.setAnim("Walk.Right");
                     break;
             }
@@ -156,7 +156,7 @@ namespace RalveBex.Game.Puzzle.Creatures
 
         private void setAttackAnim()
         {
-			if(dir == Tile.NORTH_DIR || dir == Tile.SOUTH_DIR){
+			if(dir == Common.UP || dir == Common.DOWN){
 				curOffsetX = ATTACK_UP_OFFSETX;
 			} else {
 				curOffsetX = ATTACK_OFFSETX;
@@ -164,16 +164,16 @@ namespace RalveBex.Game.Puzzle.Creatures
 			sprite.setAnimImg ("Minions.Shark.SwimAttackAnim", 4, false);
             switch (dir)
             {
-                case Tile.WEST_DIR:
+                case Common.LEFT:
                     sprite.setAnim("Attack.Left");
                     break;
-                case Tile.NORTH_DIR:
+                case Common.UP:
                     sprite.setAnim("Attack.Up");
                     break;
-                case Tile.SOUTH_DIR:
+                case Common.DOWN:
                     sprite.setAnim("Attack.Down");
                     break;
-                case Tile.EAST_DIR:
+                case Common.RIGHT:
                     sprite.setAnim("Attack.Right");
                     break;
             }

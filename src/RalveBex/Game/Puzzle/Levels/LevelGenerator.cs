@@ -160,10 +160,10 @@ namespace RalveBex.Game.Puzzle.Levels
 			//Set up Neighbours Of each Tile
 			for(int j = 0; j < TileRenderer.ROW_SIZE; j++) {
 				for(int i = 0; i < TileRenderer.COL_SIZE; i++) {
-					if (i > 0) tiles[i,j].setNeighbour(Tile.WEST_DIR, tiles[i-1,j]);
-					if (i < TileRenderer.COL_SIZE -1) tiles[i,j].setNeighbour(Tile.EAST_DIR, tiles[i+1,j]);
-					if (j > 0) tiles[i,j].setNeighbour(Tile.SOUTH_DIR, tiles[i,j-1]);
-					if (j < TileRenderer.ROW_SIZE -1) tiles[i,j].setNeighbour(Tile.NORTH_DIR, tiles[i,j+1]);
+					if (i > 0) tiles[i,j].setNeighbour(Common.LEFT, tiles[i-1,j]);
+					if (i < TileRenderer.COL_SIZE -1) tiles[i,j].setNeighbour(Common.RIGHT, tiles[i+1,j]);
+					if (j > 0) tiles[i,j].setNeighbour(Common.DOWN, tiles[i,j-1]);
+					if (j < TileRenderer.ROW_SIZE -1) tiles[i,j].setNeighbour(Common.UP, tiles[i,j+1]);
 				}
 			}
 

@@ -99,7 +99,7 @@ namespace RalveBex.Game.Puzzle.Objects
 		    if (destTile != null)
 		    {
 		        curTile = destTile;
-                if (curTile.getTileType() == Tile.ICE)
+                if (curTile.getTileType() == Tile.TILE_T_WATER)
                 {
                     sink = true;
                     curTile.fillIce();
@@ -110,9 +110,9 @@ namespace RalveBex.Game.Puzzle.Objects
 
         public override void Update(float dt)
         {
-            if (curTile.getObj() != null && curTile.getObj().getType() == Tile.ARROW && ((Arrow)curTile.getObj()).getArrowType() == Arrow.CTRAMPETTE)
+            if (curTile.getObj() != null && curTile.getObj().getType() == TileObj.ARROW && ((Arrow)curTile.getObj()).getArrowType() == Arrow.CTRAMPETTE)
             {
-                mvType = Tile.ROLLING;
+                mvType = Common.MOVE_HOP;
                 if (destTile == null)
                     destTile = curTile;
             }
@@ -131,7 +131,7 @@ namespace RalveBex.Game.Puzzle.Objects
 
 			if (MainGame.TurnState.isTurnOver())
 			{
-                if ( curTile != null && curTile.containsObj() && curTile.getObj().getType() == Tile.ARROW)
+                if ( curTile != null && curTile.containsObj() && curTile.getObj().getType() == TileObj.ARROW)
 				{
                     this.dir = tempDir;
 					Arrow arrow = (Arrow) curTile.getObj();

@@ -21,12 +21,12 @@ namespace RalveBex.Game.Puzzle.Objects
         private Sprite shadowSprite;
         private bool spawned = false;
 
-        public BallSpawner(Tile parent) : base(Tile.BALL, parent)
+        public BallSpawner(Tile parent) : base(TileObj.ICECUBE, parent)
         {
             texture = "Tiles.Objs.Ball";
             pos = new Vector2(parentTile.getPos().X, parentTile.getPos().Y);
 
-            iceSrc = new Rectangle(0, 0, Tile.ICE_SIZE, Tile.ICE_SIZE);
+            iceSrc = new Rectangle(0, 0, Tile.TILE_WIDTH, Tile.TILE_HEIGHT);
 
             sprite = new SpriteT("Tiles.Objs.Ball", 15, 1);
             sprite.setTile(0, 0);

@@ -56,7 +56,7 @@ namespace RalveBex.Game.Puzzle.Objects
                     found = true;
                 else
                 {
-                    if (curTile.getObj() != null && curTile.getObj().getType() == Tile.TARGET)
+                    if (curTile.getObj() != null && curTile.getObj().getType() == TileObj.CIRCUS_TARGET)
                         found = true;
                 }
 
@@ -92,7 +92,7 @@ namespace RalveBex.Game.Puzzle.Objects
 		
 		internal override bool isBlocking(int moveType, int minionType)
         {
-            if (minionType == Tile.HOTSTUFF)
+            if (minionType == Common.MINION_ICECUBE)
                 return true;
             return false;
         }

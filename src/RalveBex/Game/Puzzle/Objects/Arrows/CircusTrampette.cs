@@ -77,11 +77,11 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
                 if (newTile != null)
                 {
                     endTile = newTile.getTile(min.getDirection());
-                    if (endTile != null && !endTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                    if (endTile != null && !endTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
                         min.setDestTile(endTile);
                     else
                     {
-                        if (newTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                        if (newTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
                             min.setDestTile(parentTile);
                         else
                             min.setDestTile(newTile);
@@ -106,11 +106,11 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
                 {
                     endTile = newTile.getTile(tempDir);
 
-                    if (endTile != null && !endTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                    if (endTile != null && !endTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
                         min.setDestTile(endTile);
                     else
                     {
-                        if (newTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                        if (newTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
                             min.setDestTile(parentTile);
                         else
                             min.setDestTile(newTile);
@@ -120,7 +120,7 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
                     min.setDestTile(newTile);
             }
 
-            min.setMoveType(Tile.ROLLING, dir, (int)1);
+            min.setMoveType(Common.MOVE_HOP, dir, (int)1);
             {
                 curMins.Add(min);
             }
@@ -141,13 +141,13 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
                 if (newTile != null)
                 {
                     endTile = newTile.getTile(min.getDirection());
-                    if (endTile != null && !endTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                    if (endTile != null && !endTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
                     {
                         return endTile;
                     }
                     else
                     {
-                        if (newTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                        if (newTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
                             return parentTile;
                         else
                             return newTile;
@@ -172,11 +172,11 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
                 {
                     endTile = newTile.getTile(tempDir);
 
-                    if (endTile != null && !endTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                    if (endTile != null && !endTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
                         return endTile;
                     else
                     {
-                        if (newTile.isBlocking(Tile.ROLLING, min.GetMinionType()))
+                        if (newTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
                             return parentTile;
                         else
                             return newTile;
