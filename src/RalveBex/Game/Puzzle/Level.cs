@@ -8,8 +8,6 @@ namespace RalveBex.Game.Puzzle
 {
 	public class Level
 	{
-		public const int TILE_SIZE = Tile.TILE_WIDTH;
-
 		private int[] arrowTypes;
 		private int themeId;
 		private RawLevel rawLvl;

@@ -49,11 +49,11 @@ namespace RalveBex.Game.Puzzle.Objects
                     water = "Tiles.Objs.Fish.CircusWater";
                 }
             }
-            destRectWater = new Rectangle(parentTile.getPos().X + (Level.TILE_SIZE / 2), parentTile.getPos().Y + (Level.TILE_SIZE / 2), Level.TILE_SIZE, Level.TILE_SIZE - 10);
-            destRectFish = new Rectangle(0, Level.TILE_SIZE / 2, FISH_WIDTH, FISH_HEIGHT);
-            destRectUnderwater = new Rectangle(0, Level.TILE_SIZE / 2, FISH_WIDTH, FISH_HEIGHT);
-            destRectRipple = new Rectangle(parentTile.getPos().X + (Level.TILE_SIZE / 2), parentTile.getPos().Y + (Level.TILE_SIZE / 2), 60, 10);
-            fishPos = new Vector2(parentTile.getPos().X + (Level.TILE_SIZE / 2), parentTile.getPos().Y + 5);
+            destRectWater = new Rectangle(parentTile.getPos().X + (Tile.TILE_WIDTH / 2), parentTile.getPos().Y + (Tile.TILE_HEIGHT / 2), Tile.TILE_WIDTH, Tile.TILE_HEIGHT - 10);
+            destRectFish = new Rectangle(0, Tile.TILE_HEIGHT / 2, FISH_WIDTH, FISH_HEIGHT);
+            destRectUnderwater = new Rectangle(0, Tile.TILE_HEIGHT / 2, FISH_WIDTH, FISH_HEIGHT);
+            destRectRipple = new Rectangle(parentTile.getPos().X + (Tile.TILE_WIDTH / 2), parentTile.getPos().Y + (Tile.TILE_HEIGHT / 2), 60, 10);
+            fishPos = new Vector2(parentTile.getPos().X + (Tile.TILE_WIDTH / 2), parentTile.getPos().Y + 5);
             curHeight = FISH_HEIGHT - 15;
 
             curY = 7 + Common.random.Next(7);

@@ -21,11 +21,11 @@ namespace RalveBex.Game.Puzzle.Objects
         public SharkSpawner(Tile parent, int facingDir) : base(6, parent)
         {
             this.facingDir = facingDir;
-            pos = new Vector2(parentTile.getPos().X + (Level.TILE_SIZE / 2) - (Level.TILE_SIZE / 2), parentTile.getPos().Y);
+            pos = new Vector2(parentTile.getPos().X + (Tile.TILE_WIDTH / 2) - (Tile.TILE_WIDTH / 2), parentTile.getPos().Y);
 
             refSpriteT = new SpriteT("Minions.Shark.SwimAnim", 8, 1);
             refSpriteT.X = pos.X + 10;
-            refSpriteT.Y = pos.Y + (Level.TILE_SIZE) - 67;
+            refSpriteT.Y = pos.Y + (Tile.TILE_HEIGHT) - 67;
             refSpriteT.setTile(facingDir * 2, 0);
         }
 

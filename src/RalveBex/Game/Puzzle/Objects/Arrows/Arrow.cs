@@ -43,7 +43,7 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
             arrowActive = true;
             xTiles = 1;
             textureName = "Arrows.Basic";
-            origin = new Vector2(Level.TILE_SIZE / 2, Level.TILE_SIZE / 2);
+            origin = new Vector2(Tile.TILE_WIDTH / 2, Tile.TILE_HEIGHT / 2);
             pos = new Vector2(parentTile.getPos().X + origin.X, parentTile.getPos().Y + origin.Y);
 		}
 
