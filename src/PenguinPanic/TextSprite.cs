@@ -8,7 +8,6 @@ using RalveBex.Framework;
 using RalveBex.Framework.UI;
 using RalveBex.Game.Puzzle.Creatures;
 using RalveBex.Game.Puzzle.Objects;
-using RalveBex.Game.Puzzle.Tilemap;
 using RalveBex.Game;
 using RalveBex.Game.DataModel;
 

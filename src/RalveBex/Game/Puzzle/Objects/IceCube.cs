@@ -5,7 +5,6 @@ using Sce.PlayStation.HighLevel.GameEngine2D.Base;
 using RalveBex.Framework;
 using RalveBex.Framework.UI;
 using RalveBex.Game.Puzzle.Creatures;
-using RalveBex.Game.Puzzle.Tilemap;
 using RalveBex.Game;
 
 namespace RalveBex.Game.Puzzle.Objects

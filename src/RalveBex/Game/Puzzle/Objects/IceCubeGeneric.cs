@@ -6,7 +6,6 @@ using Sce.PlayStation.HighLevel.GameEngine2D.Base;
 using RalveBex.Framework;
 using RalveBex.Framework.UI;
 using RalveBex.Game.Puzzle.Creatures;
-using RalveBex.Game.Puzzle.Tilemap;
 using RalveBex.Game;
 
 namespace RalveBex.Game.Puzzle.Objects
@@ -27,7 +26,7 @@ namespace RalveBex.Game.Puzzle.Objects
         // ignore hc for destTile if coming from this dir, could be diff sizes if T junc
         protected Dictionary<int, int> hitCount;
 		
-        protected int mvType =  ( int )Movement.NORMAL;
+        protected int mvType = Common.MOVE_WALK;
         public Texture2D texture;
 
         // dest vars conform themselves to their dest
@@ -111,7 +110,7 @@ namespace RalveBex.Game.Puzzle.Objects
             }
             if (dir == -1 || destTile == null)
                 return;
-            if( getMoveType () == ( int )Movement.HOPPING ) {
+            if( getMoveType () == Common.MOVE_HOP ) {
                 float bh = 60.0f;
                 float t = MainGame.TurnState.TurnTime * 2.0f-1.0f;
 
