@@ -17,8 +17,7 @@ namespace RalveBex.Game.Puzzle
 			themeId = theme;
 			this.rawLvl = rawLvl;
 						
-			string properties = rawLvl.arrows;
-			string[] arrowsInfo = properties.Split(new char[]{','});
+			string[] arrowsInfo = rawLvl.arrows.Split(new char[]{','});
 			int db = -1;
 			int lr = -1;
 			int gr = -1;
