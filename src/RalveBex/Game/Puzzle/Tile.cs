@@ -118,7 +118,7 @@ namespace RalveBex.Game.Puzzle
 
         public void AddDeleteSprite(Node node)
         {
-            if (obj != null && obj.getType() == 2)
+            if (obj != null && obj.getType() == TileObj.ARROW)
             {
                 Arrow arr = (Arrow)obj;
 
@@ -374,34 +374,34 @@ namespace RalveBex.Game.Puzzle
             if (this.neighbour_Left != null && neighbour_Left.getTileType() == Tile.TILE_T_WATER && this.neighbour_Up != null && neighbour_Up.getTileType() == Tile.TILE_T_WATER
                 && neighbour_Up.getTile(Common.LEFT) != null && neighbour_Up.getTile(Common.LEFT).getTileType() != Tile.TILE_T_WATER)
             {
-                isCorner[0] = true;
+                isCorner[CORNER_TL] = true;
             }
             else
-                isCorner[0] = false;
+                isCorner[CORNER_TL] = false;
 
             if (this.neighbour_Right != null && neighbour_Right.getTileType() == Tile.TILE_T_WATER && this.neighbour_Up != null && neighbour_Up.getTileType() == Tile.TILE_T_WATER
                 && neighbour_Up.getTile(Common.RIGHT) != null && neighbour_Up.getTile(Common.RIGHT).getTileType() != Tile.TILE_T_WATER)
             {
-                isCorner[1] = true;
+                isCorner[CORNER_TR] = true;
             }
             else
-                isCorner[1] = false;
+                isCorner[CORNER_TR] = false;
 
             if (this.neighbour_Left != null && neighbour_Left.getTileType() == Tile.TILE_T_WATER && this.neighbour_Down != null && neighbour_Down.getTileType() == Tile.TILE_T_WATER
                 && neighbour_Down.getTile(Common.LEFT) != null && neighbour_Down.getTile(Common.LEFT).getTileType() != Tile.TILE_T_WATER)
             {
-                isCorner[3] = true;
+                isCorner[CORNER_BL] = true;
             }
             else
-                isCorner[3] = false;
+                isCorner[CORNER_BL] = false;
 
             if (this.neighbour_Right != null && neighbour_Right.getTileType() == Tile.TILE_T_WATER && this.neighbour_Down != null && neighbour_Down.getTileType() == Tile.TILE_T_WATER
                 && neighbour_Down.getTile(Common.RIGHT) != null && neighbour_Down.getTile(Common.RIGHT).getTileType() != Tile.TILE_T_WATER)
             {
-                isCorner[2] = true;
+                isCorner[CORNER_BR] = true;
             }
             else
-                isCorner[2] = false;
+                isCorner[CORNER_BR] = false;
         }
 
         public void processPotentialMove(int dir, Minion m)
@@ -460,7 +460,7 @@ namespace RalveBex.Game.Puzzle
 
         public bool isEmpty(List<Minion> minions, bool ignorePenguins, int minionType)
         {
-            if (obj != null && obj.isBlocking(0, minionType))
+            if (obj != null && obj.isBlocking(Common.MOVE_WALK, minionType))
             {
                 return false;
             }
