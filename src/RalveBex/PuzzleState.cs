@@ -391,14 +391,14 @@ namespace RalveBex
 
             foreach(Tile t in tiles){
                 if(t.containsObj()){
-                    if(t.getObj().getType() == 4){
+                    if(t.getObj().getType() == TileObj.PICKUP){
                         totalFish++;
-                    } else if(t.getObj().getType() == 1){
+                    } else if(t.getObj().getType() == TileObj.SPAWNER){
                         ((Spawner)(t.getObj())).setPool(minions,gameNode);
                         totalPenguins += ((Spawner)(t.getObj())).getSpawnCount();
-                    } else if(t.getObj().getType() == 6){
+                    } else if(t.getObj().getType() == TileObj.SHARKSPAWNER){
                         ((SharkSpawner)(t.getObj())).setPool(minions,gameNode);
-                    } else if(t.getObj().getType() == 7)
+                    } else if(t.getObj().getType() == TileObj.ICECUBE)
                     {
                         ((GenericSpawner)(t.getObj())).setPool(minions);
                     }
@@ -523,7 +523,7 @@ namespace RalveBex
                             //Cursor over tile and dragging
                             if(usedArrows[selArrow] < lvl.getArrowTypes()[selArrow]){
                                 Tile t = getTileFromPos(gesture.StartPosition.X,gesture.StartPosition.Y);
-                                if(t != null && t.getTileType() == 0){
+                                if(t != null && t.getTileType() == Tile.TILE_T_BASE){
 
                                     //magic: this places the ice arrow in the direction relative to its starting position
                                     //whereas the actual positional coordinates cause it to be placed as if they came from
@@ -574,8 +574,8 @@ namespace RalveBex
                     if(!failed && completeState == 1){
                         if(setupPhase){
                             Tile st = getTileFromPos(gesture.StartPosition.X,gesture.StartPosition.Y);
-                            if(st != null && st.getTileType() == 0){
-                                if(st.getObj() != null && st.getObj().getType() == 2){
+                            if(st != null && st.getTileType() == Tile.TILE_T_BASE){
+                                if(st.getObj() != null && st.getObj().getType() == TileObj.ARROW){
                                     Arrow ac = (Arrow)st.getObj();
                                     if(!ac.isFixed()){
                                         Vector2 s = new Vector2(gesture.StartPosition.X,gesture.StartPosition.Y);
@@ -623,7 +623,7 @@ namespace RalveBex
 
                         if(delPhase){
                             Tile tmp2 = getTileFromPos(gesture.Position.X,gesture.Position.Y);
-                            if(tmp2 != null && tmp2.getObj() != null && tmp2.getObj().getType() == 2){
+                            if(tmp2 != null && tmp2.getObj() != null && tmp2.getObj().getType() == TileObj.ARROW){
                                 Arrow ac = (Arrow)tmp2.getObj();
                                 if(!ac.isFixed()){
                                     SoundManager.PlaySound("sound.tap");
@@ -668,12 +668,12 @@ namespace RalveBex
                         } else if(setupPhase){
                             Tile tmp = getTileFromPos(gesture.Position.X,gesture.Position.Y);
                             if(usedArrows[selArrow] < lvl.getArrowTypes()[selArrow]){
-                                if(tmp != null && tmp.getTileType() == 0){
+                                if(tmp != null && tmp.getTileType() == Tile.TILE_T_BASE){
                                     createArrowAtTile(tmp);
                                     gesture.Handled = true;
                                 }
                             } else {
-                                if(tmp != null && tmp.getObj() != null && tmp.getObj().getType() == 2){
+                                if(tmp != null && tmp.getObj() != null && tmp.getObj().getType() == TileObj.ARROW){
                                     Arrow ac = (Arrow)tmp.getObj();
                                     if(!ac.isFixed()){
                                         SoundManager.PlaySound("sound.tap");
@@ -823,9 +823,9 @@ namespace RalveBex
 
                 if(ts.isTurnOver()){
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 0){
+                        if(m.GetMinionType() == Common.MINION_PENGUIN){
                             foreach(Minion m2 in minions){
-                                if(m2.GetMinionType() == 2){
+                                if(m2.GetMinionType() == Common.MINION_ICECUBE){
                                     if(((Penguin)m).GetTile() == ((IceCubeGeneric)m2).GetTile()){
                                         ((IceCubeGeneric)m2).crush();
                                     }
@@ -836,9 +836,9 @@ namespace RalveBex
 
                     List<Minion> mtRem = new List<Minion>();
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 0){
+                        if(m.GetMinionType() == Common.MINION_PENGUIN){
                             if(m.GetTile().containsObj()){
-                                if(m.GetTile().getObj().getType() == 4){
+                                if(m.GetTile().getObj().getType() == TileObj.PICKUP){
                                     Pickup tmp = (Pickup)m.GetTile().getObj();
                                     if(!tmp.isCollected()){
                                         tmp.pickup();
@@ -846,7 +846,7 @@ namespace RalveBex
                                         textCane.Text = ""+fishPicked+" / "+totalFish;
                                     }
                                 }
-                                if(m.GetTile().getObj().getType() == 3){
+                                if(m.GetTile().getObj().getType() == TileObj.GOAL){
                                     mtRem.Add(m);
                                     penguinsCleared+=((Penguin)m).getValue();
                                     textPen.Text = ""+penguinsCleared+ " / "+totalPenguins;
@@ -1058,15 +1058,15 @@ namespace RalveBex
                     }
                     mtRem.Clear();
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 2){
+                        if(m.GetMinionType() == Common.MINION_ICECUBE){
                             ((IceCubeGeneric)m).PerformSinkCheck();
                         }
                     }
 
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 1){
+                        if(m.GetMinionType() == Common.MINION_SHARK){
                             foreach(Minion m2 in minions){
-                                if(m2.GetMinionType() == 2 && !((IceCubeGeneric)m2).isCrushed()){
+                                if(m2.GetMinionType() == Common.MINION_ICECUBE && !((IceCubeGeneric)m2).isCrushed()){
                                     if(m.GetTile().Equals(m2.GetTile())){
                                         mtRem.Add(m);
                                     }
@@ -1087,9 +1087,9 @@ namespace RalveBex
                     mtRem.Clear();
 
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 0){
+                        if(m.GetMinionType() == Common.MINION_PENGUIN){
                             foreach(Minion m2 in minions){
-                                if(m2.GetMinionType() == 0 && m != m2){
+                                if(m2.GetMinionType() == Common.MINION_PENGUIN && m != m2){
                                     if(((Penguin)m).GetTile() == ((Penguin)m2).GetTile() && ((Penguin)m).getDirection()==((Penguin)m2).getDirection()){
                                         if(!((Penguin)m).isHidden() && !((Penguin)m2).isHidden()){
                                             ((Penguin)m).increaseValue(((Penguin)m2).getValue());
@@ -1114,9 +1114,9 @@ namespace RalveBex
                     mtRem.Clear();
 
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 1){
+                        if(m.GetMinionType() == Common.MINION_SHARK){
                             foreach(Minion m2 in minions){
-                                if(m2.GetMinionType() == 0){
+                                if(m2.GetMinionType() == Common.MINION_PENGUIN){
                                     if(m.GetTile().Equals(m2.GetTile())){
                                         //shark hits penguin
                                         ((Shark)m).attack();
@@ -1154,45 +1154,45 @@ namespace RalveBex
                     mtRem.Clear();
 
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 0 && m.getMoveType() == 0){
+                        if(m.GetMinionType() == Common.MINION_PENGUIN && m.getMoveType() == Common.MOVE_WALK){
                             foreach(Minion  m2 in minions){
-                                if(m2.GetMinionType() == 2 && !((IceCubeGeneric)m2).isCrushed() && !((IceCubeGeneric)m2).isSunk()){
+                                if(m2.GetMinionType() == Common.MINION_ICECUBE && !((IceCubeGeneric)m2).isCrushed() && !((IceCubeGeneric)m2).isSunk()){
                                     if(m.GetDestTile() == m2.GetTile()){
                                         int td = ((Penguin)m).getDirection();
                                         bool canMove = true;
                                         Tile curItemDest = m2.GetTile();
                                         Tile beforeMove = m2.GetTile().getTile(td);
                                         
-                                        if(m.GetDestTile().getObj()!= null && m.GetDestTile().getObj().getType() == 2 && ((Arrow)m.GetDestTile().getObj()).getArrowType() == 4
+                                        if(m.GetDestTile().getObj()!= null && m.GetDestTile().getObj().getType() == TileObj.ARROW && ((Arrow)m.GetDestTile().getObj()).getArrowType() == Arrow.ARROW_TRAMPETTE
                                            && ((CircusTrampette)m.GetDestTile().getObj()).getTargetTile((IceCubeGeneric)m2) == m.GetDestTile()){
                                             canMove = false;
                                         } else if(beforeMove == null){
                                             canMove = false;
                                         } else {
                                             foreach(Minion m3 in minions){
-                                                if(m3.GetMinionType() == 2 && m3.GetTile() == beforeMove && !((IceCubeGeneric)m3).isCrushed() && !((IceCubeGeneric)m3).isSunk()){
+                                                if(m3.GetMinionType() == Common.MINION_ICECUBE && m3.GetTile() == beforeMove && !((IceCubeGeneric)m3).isCrushed() && !((IceCubeGeneric)m3).isSunk()){
                                                     canMove = false;
                                                 }
                                             }
                                             if(canMove){
-                                                if(!beforeMove.isEmpty(minions,true,2)
-                                                   && !(curItemDest.getObj() != null && curItemDest.getObj().getType() == 2 && ((Arrow)curItemDest.getObj()).getArrowType() == 4
+                                                if(!beforeMove.isEmpty(minions,true,Common.MINION_ICECUBE)
+                                                   && !(curItemDest.getObj() != null && curItemDest.getObj().getType() == TileObj.ARROW && ((Arrow)curItemDest.getObj()).getArrowType() == Arrow.ARROW_TRAMPETTE
                                                         && ((CircusTrampette)curItemDest.getObj()).getTargetTile((IceCubeGeneric)m2) != m.GetDestTile())
-                                                   && beforeMove.isBlocking(0,2)){
+                                                   && beforeMove.isBlocking(Common.MOVE_WALK,Common.MINION_ICECUBE)){
                                                     canMove = false;
                                                 }
                                             }
                                         }
 
                                         if(canMove){
-                                            if(!(m.GetDestTile().getObj() != null && m.GetDestTile().getObj().getType() == 2 && ((Arrow)m.GetDestTile().getObj()).getArrowType() == 4
+                                            if(!(m.GetDestTile().getObj() != null && m.GetDestTile().getObj().getType() == TileObj.ARROW && ((Arrow)m.GetDestTile().getObj()).getArrowType() == Arrow.ARROW_TRAMPETTE
                                                && ((CircusTrampette)m.GetDestTile().getObj()).getTargetTile((IceCubeGeneric)m2) != m.GetDestTile())){
                                                 ((IceCubeGeneric)m2).setDest(td,beforeMove);
                                             }
                                         } else {
                                             m2.GetTile().overrideBlock(true);
                                             foreach(Minion m3 in minions){
-                                                if(m3.GetMinionType() == 0 && m3.GetDestTile() == m2.GetTile()){
+                                                if(m3.GetMinionType() == Common.MINION_PENGUIN && m3.GetDestTile() == m2.GetTile()){
                                                     ((Penguin)m3).recalculateDest();
                                                 }
                                             }
@@ -1546,7 +1546,7 @@ namespace RalveBex
                     arrowCount.Text = ""+xy;
                 }
             } else {
-                if(startT!=null && startT.getObj() != null && startT.getObj().getType() == 2){
+                if(startT!=null && startT.getObj() != null && startT.getObj().getType() == TileObj.ARROW){
                     Arrow ac = (Arrow)startT.getObj();
                     if(!ac.isFixed()){
                         ac.rotateOnce();
