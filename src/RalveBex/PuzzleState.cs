@@ -535,27 +535,27 @@ namespace RalveBex
                                         en.Y = tmpY;
                                     if(t.getObj()==null){
                                         double angle = Common.AngleBetweenInDegrees(st,en);
-                                        int direc = 0;
-                                        if(angle>45 && angle<=135) direc = 1;
-                                        if(angle>135 && angle<=225) direc = 2;
-                                        if(angle>225 && angle<=315) direc = 3;
+                                        int direc = Common.UP;
+                                        if(angle>45 && angle<=135) direc = Common.RIGHT;
+                                        if(angle>135 && angle<=225) direc = Common.DOWN;
+                                        if(angle>225 && angle<=315) direc = Common.LEFT;
 
                                         if(tmpArrow==null) {
-                                            if(selArrow ==0){
+                                            if(selArrow == Arrow.ARROW_BASIC){
                                                 tmpArrow = new BasicArrow(gameNode,t,direc);
-                                            } else if(selArrow == 1){
+                                            } else if(selArrow == Arrow.ARROW_ROTATE){
                                                 tmpArrow = new RotateArrow(gameNode,t,direc);
-                                            } else if(selArrow == 2){
+                                            } else if(selArrow == Arrow.ARROW_FLIP){
                                                 tmpArrow = new FlipArrow(gameNode,t,direc);
-                                            } else if(selArrow == 3){
+                                            } else if(selArrow == Arrow.ARROW_MELT){
                                                 tmpArrow = new MeltArrow(gameNode,t,direc);
-                                            } else if(selArrow == 4){
+                                            } else if(selArrow == Arrow.ARROW_TRAMPETTE){
                                                 tmpArrow = new CircusTrampette(gameNode,t,direc);
                                             }
                                         }
 
                                         if(tmpArrow != null){
-                                            if(selArrow != 4){
+                                            if(selArrow != Arrow.ARROW_TRAMPETTE){
                                                 while(tmpArrow.getDirection() != direc){
                                                     tmpArrow.rotateOnce();
                                                 }
@@ -584,12 +584,12 @@ namespace RalveBex
                                             s.Y = e.Y;
                                             e.Y = tmpY;
                                         double angle = Common.AngleBetweenInDegrees(s,e);
-                                        int direc = 0;
-                                        if(angle>45 && angle<=135) direc = 1;
-                                        if(angle>135 && angle<=225) direc = 2;
-                                        if(angle>225 && angle<=315) direc = 3;
+                                        int direc = Common.UP;
+                                        if(angle>45 && angle<=135) direc = Common.RIGHT;
+                                        if(angle>135 && angle<=225) direc = Common.DOWN;
+                                        if(angle>225 && angle<=315) direc = Common.LEFT;
 
-                                        if(ac.getArrowType() != 4){
+                                        if(ac.getArrowType() != Arrow.ARROW_TRAMPETTE){
                                             while(ac.getDirection() != direc){
                                                 ac.rotateOnce();
                                             }
@@ -1503,19 +1503,19 @@ namespace RalveBex
 
         public void createArrowAtTile(Tile startT){
             if(startT.getObj() == null){
-                int direc = 0;
+                int direc = Common.UP;
 
                 Arrow tmpArrow = null;
 
-                if(selArrow ==0){
+                if(selArrow == Arrow.ARROW_BASIC){
                     tmpArrow = new BasicArrow(gameNode,startT,direc);
-                } else if(selArrow == 1){
+                } else if(selArrow == Arrow.ARROW_ROTATE){
                     tmpArrow = new RotateArrow(gameNode,startT,direc);
-                } else if(selArrow == 2){
+                } else if(selArrow == Arrow.ARROW_FLIP){
                     tmpArrow = new FlipArrow(gameNode,startT,direc);
-                } else if(selArrow == 3){
+                } else if(selArrow == Arrow.ARROW_MELT){
                     tmpArrow = new MeltArrow(gameNode,startT,direc);
-                } else if(selArrow == 4){
+                } else if(selArrow == Arrow.ARROW_TRAMPETTE){
                     tmpArrow = new CircusTrampette(gameNode,startT,direc);
                 }
 
@@ -1557,22 +1557,22 @@ namespace RalveBex
 
         public void createArrowAtTile(Tile t, double angle){
             if(t.getObj() == null){
-                int direc = 0;
-                if(angle>45 && angle<=135) direc = 1;
-                if(angle>135 && angle<=225) direc = 2;
-                if(angle>225 && angle<=315) direc = 3;
+                int direc = Common.UP;
+                if(angle>45 && angle<=135) direc = Common.RIGHT;
+                if(angle>135 && angle<=225) direc = Common.DOWN;
+                if(angle>225 && angle<=315) direc = Common.LEFT;
 
                 Arrow tmpArrow = null;
 
-                if(selArrow ==0){
+                if(selArrow == Arrow.ARROW_BASIC){
                     tmpArrow = new BasicArrow(gameNode,t,direc);
-                } else if(selArrow == 1){
+                } else if(selArrow == Arrow.ARROW_ROTATE){
                     tmpArrow = new RotateArrow(gameNode,t,direc);
-                } else if(selArrow == 2){
+                } else if(selArrow == Arrow.ARROW_FLIP){
                     tmpArrow = new FlipArrow(gameNode,t,direc);
-                } else if(selArrow == 3){
+                } else if(selArrow == Arrow.ARROW_MELT){
                     tmpArrow = new MeltArrow(gameNode,t,direc);
-                } else if(selArrow == 4){
+                } else if(selArrow == Arrow.ARROW_TRAMPETTE){
                     tmpArrow = new CircusTrampette(gameNode,t,direc);
                 }
 

@@ -186,7 +186,7 @@ namespace RalveBex.Game.Puzzle
 
                         if (tile.getObj() != null && tile.getObj() is BasicArrow)
                         {
-                            if (((BasicArrow)tile.getObj()).getDirection() == 3)
+                            if (((BasicArrow)tile.getObj()).getDirection() == Common.LEFT)
                             {
                                 curPage++;
                                 pagesUpdated = true;
@@ -244,7 +244,7 @@ namespace RalveBex.Game.Puzzle
 
                     if (tile.getObj() != null && tile.getObj() is BasicArrow)
                     {
-                        if (((BasicArrow)tile.getObj()).getDirection() == 3)
+                        if (((BasicArrow)tile.getObj()).getDirection() == Common.LEFT)
                         {
                             curPage++;
                             pagesUpdated = true;
