@@ -240,7 +240,7 @@ namespace RalveBex
             ts = MainGame.TurnState;
 
             setupPhase = true;
-            completeState = 1;
+            completeState = DmPack.LEVEL_UNLOCKED;
 
             this.delPhase = false;
             this.failed = false;
@@ -485,7 +485,7 @@ namespace RalveBex
                     if(Common.Contains(menuTouchPos,gesture.Position)){
                         if(setupPhase){
                             tut.unloadAll(popupNode);
-                            MainGame.setState(4);
+                            MainGame.setState(MainGame.STATE_LVLSELECT);
                             gesture.Handled = true;
                             return;
                         }
@@ -518,7 +518,7 @@ namespace RalveBex
                     this.delPhase = false;
                     toogleDeleteMode(delPhase);
 
-                    if(!failed && completeState == 1){
+                    if(!failed && completeState == DmPack.LEVEL_UNLOCKED){
                         if(setupPhase){
                             //Cursor over tile and dragging
                             if(usedArrows[selArrow] < lvl.getArrowTypes()[selArrow]){
@@ -571,7 +571,7 @@ namespace RalveBex
                     this.delPhase = false;
                     toogleDeleteMode(delPhase);
 
-                    if(!failed && completeState == 1){
+                    if(!failed && completeState == DmPack.LEVEL_UNLOCKED){
                         if(setupPhase){
                             Tile st = getTileFromPos(gesture.StartPosition.X,gesture.StartPosition.Y);
                             if(st != null && st.getTileType() == Tile.TILE_T_BASE){
@@ -617,7 +617,7 @@ namespace RalveBex
                     }
                 }
                 if(gesture.Type == GestureType.Pressed){
-                    if(!failed && completeState == 1){
+                    if(!failed && completeState == DmPack.LEVEL_UNLOCKED){
                         bool hitArrow = false;
                         bool hitTouchSpace = false;
 
@@ -727,7 +727,7 @@ namespace RalveBex
                             resetPuzzle(false,true);
                             gesture.Handled = true;
                         } else if(Common.Contains(continuePos,gesture.Position)){
-                            if((completeState == 3 || completeState == 2)
+                            if((completeState == DmPack.LEVEL_WIN || completeState == DmPack.LEVEL_COMPLETE)
                                 && lvl.GetLevelId()<LevelGenerator.getLevelCount(MainGame.getCurPack(),lvl.GetWorldId())
                                 &&!DmPlayer.instance.getPack(thePackId).isLevelLocked(lvl.GetWorldId(),lvl.GetLevelId()+1)){
                                 SoundManager.PlaySound("sound.tap");
@@ -736,7 +736,7 @@ namespace RalveBex
                             }
                         } else if(Common.Contains(levelSelectPos,gesture.Position)){
                             SoundManager.PlaySound("sound.tap");
-                            MainGame.setState(4);
+                            MainGame.setState(MainGame.STATE_LVLSELECT);
                             gesture.Handled = true;
                         }
                     }
@@ -748,7 +748,7 @@ namespace RalveBex
         {
             ts.Update(dt);
 
-            if(completeState != 1 || failed){
+            if(completeState != DmPack.LEVEL_UNLOCKED || failed){
                 if(fadeResultTimer < FADE_TIME){
                     fadeResultTimer += dt;
                     if(fadeResultTimer >= FADE_TIME){
@@ -789,7 +789,7 @@ namespace RalveBex
                 }
             }
 
-            if(!failed && completeState == 1){
+            if(!failed && completeState == DmPack.LEVEL_UNLOCKED){
                 if(ts.isTurnOver()){
                     SoundManager.ResetSfxPrevents();
                 }
@@ -799,7 +799,7 @@ namespace RalveBex
                 t.Update(dt,setupPhase);
             }
 
-            if(!failed || completeState == 1){
+            if(!failed || completeState == DmPack.LEVEL_UNLOCKED){
                 if(!setupPhase){
                     if(ts.isTurnOver()){
                         foreach(Minion m in minions){
@@ -870,17 +870,17 @@ namespace RalveBex
                     mtRem.Clear();
 
                     if(penguinsCleared == totalPenguins && (!MainGame.Is100Mode || totalFish == fishPicked)){
-                        if(completeState == 1){
+                        if(completeState == DmPack.LEVEL_UNLOCKED){
                             SoundManager.StopLoopedMusic();
                             SoundManager.StopAllSfx();
                             if(totalFish == fishPicked){
-                                completeState = 3;
+                                completeState = DmPack.LEVEL_WIN;
                                 SoundManager.PlayMusic("jingle.done",false);
                                 if(SoundManager.HasExtraCompleteSounds()){
                                     SoundManager.PlaySound("jingle.worn.done",true);
                                 }
                             } else {
-                                completeState = 2;
+                                completeState = DmPack.LEVEL_COMPLETE;
                                 SoundManager.PlayMusic("jingle.pass",false);
                                 if(SoundManager.HasExtraCompleteSounds()){
                                     SoundManager.PlaySound("jingle.worn.pass",true);
@@ -894,7 +894,7 @@ namespace RalveBex
                                 trial.saveToDataModel();
                             }
 
-                            if(DmPlayer.instance.getPack(thePackId).getLevelCompleteState(lvl.GetWorldId(),lvl.GetLevelId()) == 1){
+                            if(DmPlayer.instance.getPack(thePackId).getLevelCompleteState(lvl.GetWorldId(),lvl.GetLevelId()) == DmPack.LEVEL_UNLOCKED){
                                 DmPlayer.instance.getPack(thePackId).unlockNextLevel(lvl.GetWorldId());
                             }
                             DmPlayer.instance.getPack(thePackId).setLevelCompleteState(lvl.GetWorldId(),lvl.GetLevelId(),completeState);
@@ -904,7 +904,7 @@ namespace RalveBex
                             if(MainGame.Is100Mode){
                                 if(lvl.GetLevelId() == LevelGenerator.getLevelCount(MainGame.getCurPack(),lvl.GetWorldId())-1){
                                     MainGame.Completed100Node = lvl.GetWorldId();
-                                    MainGame.setState(5);
+                                    MainGame.setState(MainGame.STATE_WORLDSELECT);
                                 }
                             } else {
                                 if((DmPlayer.instance.getPack(thePackId).is100Percent() && !was100zz)
@@ -928,7 +928,7 @@ namespace RalveBex
                                 }
                             }
 
-                            if(completeState == 3){
+                            if(completeState == DmPack.LEVEL_WIN){
                                 Sprite complete1 = new PenguinPanic.Sprite("HUD.LevelComplete");
                                 complete1.X = completeBackPos.X;
                                 complete1.Y = completeBackPos.Y;
@@ -1358,7 +1358,7 @@ namespace RalveBex
             this.penguinsCleared = 0;
             this.fishPicked = 0;
             failed = false;
-            this.completeState = 1;
+            this.completeState = DmPack.LEVEL_UNLOCKED;
 
             if(hardReset){
                 foreach(Arrow a in createdArrows){
@@ -1406,8 +1406,8 @@ namespace RalveBex
 
         public void processArrowSelectInput(Gesture gesture){
             asp.NotifyInput(gesture);
-            if(asp.getSelection() != -1){
-                if(asp.getSelection() == -2){
+            if(asp.getSelection() != ArrowSelectPanel.PANEL_NULL){
+                if(asp.getSelection() == ArrowSelectPanel.PANEL_CLOSE){
                     asp.removeSprites(popupNode);
                     asp = null;
                 } else {
