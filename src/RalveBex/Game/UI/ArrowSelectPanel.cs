@@ -4,6 +4,7 @@ using Sce.PlayStation.HighLevel.GameEngine2D;
 
 using PenguinPanic;
 using RalveBex.Game.Puzzle;
+using RalveBex.Game.Puzzle.Objects.Arrows;
 using RalveBex.Framework.UI;
 using RalveBex.Framework;
 
@@ -490,23 +491,23 @@ namespace RalveBex.Game.UI
             //select the text from the type of arrow
             switch (arrowNum)
             {
-                case 0:
+                case Arrow.ARROW_BASIC:
                     labelWidth = 50;
                     text = "BASIC";
                     break;
-                case 1:
+                case Arrow.ARROW_ROTATE:
                     labelWidth = 70;
                     text = "ROTATE";
                     break;
-                case 2:
+                case Arrow.ARROW_FLIP:
                     labelWidth = 45;
                     text = "FLIP";
                     break;
-                case 3:
+                case Arrow.ARROW_MELT:
                     labelWidth = 45;
                     text = "MELT";
                     break;
-                case 4:
+                case Arrow.ARROW_TRAMPETTE:
                     labelWidth = 105;
                     text = "TRAMPETTE";
                     break;
@@ -551,7 +552,7 @@ namespace RalveBex.Game.UI
 		public void NotifyInput(PenguinPanic.Gesture gesture)
 		{
 			//tap input
-			if (gesture.Type == 1)
+			if (gesture.Type == GestureType.Tap)
 			{
 				if (Common.Contains(closeTouch, gesture.Position))
 				{
