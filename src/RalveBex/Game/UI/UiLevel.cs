@@ -36,7 +36,7 @@ namespace RalveBex.Game.UI
         {
             this.locked = DmPlayer.instance.getPack(MainGame.getCurPack()).isLevelLocked(rawLvl.setNum, rawLvl.puzzleNum);
             this.rawLvl = rawLvl;
-            this.touchBounds = new Rectangle(0, 0, ((PixelBuffer)ResourceManager.getTexture("Buttons.Cake.Unplayed")).Width, ((PixelBuffer)ResourceManager.getTexture("Buttons.Cake.Unplayed")).Height);
+            this.touchBounds = new Rectangle(0, 0, ResourceManager.getTexture("Buttons.Cake.Unplayed").Width, ResourceManager.getTexture("Buttons.Cake.Unplayed").Height);
 
             if (locked)
             {
@@ -104,7 +104,7 @@ namespace RalveBex.Game.UI
             {
                 this.sprite.X = value;
 
-                this.touchBounds.X = value - ((PixelBuffer)ResourceManager.getTexture("Buttons.Cake.Unplayed")).Width / 2;
+                this.touchBounds.X = value - ResourceManager.getTexture("Buttons.Cake.Unplayed").Width / 2;
 
                 if (!locked)
                 {
@@ -121,7 +121,7 @@ namespace RalveBex.Game.UI
 
                 if (this.newSprite != null)
                 {
-                    this.newSprite.X = value - ((PixelBuffer)ResourceManager.getTexture("HUD.New")).Width / 2;
+                    this.newSprite.X = value - ResourceManager.getTexture("HUD.New").Width / 2;
                 }
             }
             get
@@ -136,7 +136,7 @@ namespace RalveBex.Game.UI
             {
                 this.sprite.Y = value;
 
-                this.touchBounds.Y = value - ((PixelBuffer)ResourceManager.getTexture("Buttons.Cake.Unplayed")).Height / 2;
+                this.touchBounds.Y = value - ResourceManager.getTexture("Buttons.Cake.Unplayed").Height / 2;
 
                 if (!locked)
                 {
@@ -155,11 +155,11 @@ namespace RalveBex.Game.UI
                 {
                     if (MainGame.getCurPack() == 0)
                     {
-                        this.newSprite.Y = value - ((PixelBuffer)ResourceManager.getTexture("HUD.New")).Height / 2;
+                        this.newSprite.Y = value - ResourceManager.getTexture("HUD.New").Height / 2;
                     }
                     else
                     {
-                        this.newSprite.Y = value + ((PixelBuffer)ResourceManager.getTexture("HUD.New")).Height / 2;
+                        this.newSprite.Y = value + ResourceManager.getTexture("HUD.New").Height / 2;
                     }
                 }
             }
