@@ -46,7 +46,7 @@ namespace RalveBex.Game.UI
             }
             else
             {
-                if (DmPlayer.instance.getPack(MainGame.getCurPack()).getLevelCompleteState(rawLvl.setNum, rawLvl.puzzleNum) == 1)
+                if (DmPlayer.instance.getPack(MainGame.getCurPack()).getLevelCompleteState(rawLvl.setNum, rawLvl.puzzleNum) == DmPack.LEVEL_UNLOCKED)
                 {
                     this.sprite = new Sprite("Buttons.Cake.Unplayed");
                     this.sprite.CenterSprite();
@@ -55,7 +55,7 @@ namespace RalveBex.Game.UI
                     this.sprite.CenterSprite();
                     sc.AddChild(this.newSprite);
                 }
-                else if (DmPlayer.instance.getPack(MainGame.getCurPack()).getLevelCompleteState(rawLvl.setNum, rawLvl.puzzleNum) == 2)
+                else if (DmPlayer.instance.getPack(MainGame.getCurPack()).getLevelCompleteState(rawLvl.setNum, rawLvl.puzzleNum) == DmPack.LEVEL_COMPLETE)
                 {
                     this.sprite = new Sprite("Buttons.Cake.Balloons");
                     this.sprite.CenterSprite();
