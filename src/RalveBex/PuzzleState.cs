@@ -640,9 +640,9 @@ namespace RalveBex
                                     } else {
                                         arrowCount.X = 912;
                                     }
-                                    int xy = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
-                                    arrowCount.Text = ""+xy;
-                                    if(xy==0){
+                                    int arrowsLeft = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
+                                    arrowCount.Text = ""+arrowsLeft;
+                                    if(arrowsLeft==0){
                                         hudCurArrow.Color.G = 0.1f;
                                         hudCurArrow.Color.B = 0.1f;
                                         hudCurArrow.Color.A = 0.7f;
@@ -886,12 +886,12 @@ namespace RalveBex
                                     SoundManager.PlaySound("jingle.worn.pass",true);
                                 }
                             }
-                            bool was100zz = false;
+                            bool was100 = false;
                             if(DmPlayer.instance.getPack(thePackId).is100Percent()){
-                                was100zz = true;
+                                was100 = true;
                             }
-                            foreach(Tutorial trial in tuts){
-                                trial.saveToDataModel();
+                            foreach(Tutorial tutorial in tuts){
+                                tutorial.saveToDataModel();
                             }
 
                             if(DmPlayer.instance.getPack(thePackId).getLevelCompleteState(lvl.GetWorldId(),lvl.GetLevelId()) == DmPack.LEVEL_UNLOCKED){
@@ -907,7 +907,7 @@ namespace RalveBex
                                     MainGame.setState(MainGame.STATE_WORLDSELECT);
                                 }
                             } else {
-                                if((DmPlayer.instance.getPack(thePackId).is100Percent() && !was100zz)
+                                if((DmPlayer.instance.getPack(thePackId).is100Percent() && !was100)
                                    ||
                                    (DmPlayer.instance.getPack(thePackId).is100Percent() && LevelGenerator.getLevelCount(MainGame.getCurPack(),lvl.GetWorldId())==lvl.GetLevelId()+1)
                                     ){
@@ -1243,10 +1243,10 @@ namespace RalveBex
                     }
                 }
 
-                Minion mmd = minions.ElementAt(0);
-                if(mmd is IceCubeGeneric && (((IceCubeGeneric)mmd).isSunk() || ((IceCubeGeneric)mmd).isCrushed())){
-                    drawOrder.Remove(mmd);
-                    iceMesh.Add(mmd);
+                Minion firstMinion = minions.ElementAt(0);
+                if(firstMinion is IceCubeGeneric && (((IceCubeGeneric)firstMinion).isSunk() || ((IceCubeGeneric)firstMinion).isCrushed())){
+                    drawOrder.Remove(firstMinion);
+                    iceMesh.Add(firstMinion);
                 }
 
                 foreach(IceCubeGeneric m in iceMesh){
@@ -1382,9 +1382,9 @@ namespace RalveBex
                 arrowCount.X = 912;
             }
 
-            int xy = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
-            arrowCount.Text = ""+xy;
-            if(xy==0){
+            int arrowsLeft = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
+            arrowCount.Text = ""+arrowsLeft;
+            if(arrowsLeft==0){
                 hudCurArrow.Color.G = 0.1f;
                 hudCurArrow.Color.B = 0.1f;
                 hudCurArrow.Color.A = 0.7f;
@@ -1430,9 +1430,9 @@ namespace RalveBex
                     } else {
                         arrowCount.X = 912;
                     }
-                    int xy = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
+                    int arrowsLeft = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
                     if(arrowTex!=null){
-                        if(xy==0){
+                        if(arrowsLeft==0){
                             hudCurArrow.Color.G = 0.1f;
                             hudCurArrow.Color.B = 0.1f;
                             hudCurArrow.Color.A = 0.7f;
@@ -1442,7 +1442,7 @@ namespace RalveBex
                             hudCurArrow.Color.A = 1f;
                         }
                     }
-                    arrowCount.Text = ""+xy;
+                    arrowCount.Text = ""+arrowsLeft;
                 }
             }
         }
@@ -1531,9 +1531,9 @@ namespace RalveBex
                     } else {
                         arrowCount.X = 912;
                     }
-                    int xy = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
+                    int arrowsLeft = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
                     if(arrowTex!=null){
-                        if(xy==0){
+                        if(arrowsLeft==0){
                             hudCurArrow.Color.G = 0.1f;
                             hudCurArrow.Color.B = 0.1f;
                             hudCurArrow.Color.A = 0.7f;
@@ -1543,7 +1543,7 @@ namespace RalveBex
                             hudCurArrow.Color.A = 1f;
                         }
                     }
-                    arrowCount.Text = ""+xy;
+                    arrowCount.Text = ""+arrowsLeft;
                 }
             } else {
                 if(startT!=null && startT.getObj() != null && startT.getObj().getType() == TileObj.ARROW){
@@ -1592,9 +1592,9 @@ namespace RalveBex
                     } else {
                         arrowCount.X = 912;
                     }
-                    int xy = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
+                    int arrowsLeft = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
                     if(arrowTex!=null){
-                        if(xy==0){
+                        if(arrowsLeft==0){
                             hudCurArrow.Color.G = 0.1f;
                             hudCurArrow.Color.B = 0.1f;
                             hudCurArrow.Color.A = 0.7f;
@@ -1604,7 +1604,7 @@ namespace RalveBex
                             hudCurArrow.Color.A = 1f;
                         }
                     }
-                    arrowCount.Text = ""+xy;
+                    arrowCount.Text = ""+arrowsLeft;
                 }
             }
         }
