@@ -113,8 +113,7 @@ namespace RalveBex.Game.Puzzle
             {
                 node.RemoveChild(pages[i - 1], true);
                 pages[i - 1] = null;
-                Texture2D tex = loadedTextures["Tutorial." + tutorialNo + "." + i];
-                tex.Dispose();
+                loadedTextures["Tutorial." + tutorialNo + "." + i].Dispose();
             }
         }
 
