@@ -223,7 +223,7 @@ namespace RalveBex
 
             gesture.Expired = true;
 
-            tiles = new Tile[9, 6];
+            tiles = new Tile[TileRenderer.COL_SIZE, TileRenderer.ROW_SIZE];
             spawners = new List<Spawner>();
             minions = new List<Minion>();
             minionsToAdd = new List<Minion>();
@@ -818,7 +818,7 @@ namespace RalveBex
                 }
 
                 if(rotatorComplete != null){
-                    rotatorComplete.Angle -= (dt*90)*(float)(Math.PI/180.0f);
+                    rotatorComplete.Angle -= (dt*90)*Common.DEG2RAD;
                 }
 
                 if(ts.isTurnOver()){
