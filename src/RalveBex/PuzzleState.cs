@@ -223,7 +223,7 @@ namespace RalveBex
 
             gesture.Expired = true;
 
-            tiles = new Tile[9, 6];
+            tiles = new Tile[TileRenderer.COL_SIZE, TileRenderer.ROW_SIZE];
             spawners = new List<Spawner>();
             minions = new List<Minion>();
             minionsToAdd = new List<Minion>();
@@ -240,7 +240,7 @@ namespace RalveBex
             ts = MainGame.TurnState;
 
             setupPhase = true;
-            completeState = 1;
+            completeState = DmPack.LEVEL_UNLOCKED;
 
             this.delPhase = false;
             this.failed = false;
@@ -391,14 +391,14 @@ namespace RalveBex
 
             foreach(Tile t in tiles){
                 if(t.containsObj()){
-                    if(t.getObj().getType() == 4){
+                    if(t.getObj().getType() == TileObj.PICKUP){
                         totalFish++;
-                    } else if(t.getObj().getType() == 1){
+                    } else if(t.getObj().getType() == TileObj.SPAWNER){
                         ((Spawner)(t.getObj())).setPool(minions,gameNode);
                         totalPenguins += ((Spawner)(t.getObj())).getSpawnCount();
-                    } else if(t.getObj().getType() == 6){
+                    } else if(t.getObj().getType() == TileObj.SHARKSPAWNER){
                         ((SharkSpawner)(t.getObj())).setPool(minions,gameNode);
-                    } else if(t.getObj().getType() == 7)
+                    } else if(t.getObj().getType() == TileObj.ICECUBE)
                     {
                         ((GenericSpawner)(t.getObj())).setPool(minions);
                     }
@@ -485,7 +485,7 @@ namespace RalveBex
                     if(Common.Contains(menuTouchPos,gesture.Position)){
                         if(setupPhase){
                             tut.unloadAll(popupNode);
-                            MainGame.setState(4);
+                            MainGame.setState(MainGame.STATE_LVLSELECT);
                             gesture.Handled = true;
                             return;
                         }
@@ -518,12 +518,12 @@ namespace RalveBex
                     this.delPhase = false;
                     toogleDeleteMode(delPhase);
 
-                    if(!failed && completeState == 1){
+                    if(!failed && completeState == DmPack.LEVEL_UNLOCKED){
                         if(setupPhase){
                             //Cursor over tile and dragging
                             if(usedArrows[selArrow] < lvl.getArrowTypes()[selArrow]){
                                 Tile t = getTileFromPos(gesture.StartPosition.X,gesture.StartPosition.Y);
-                                if(t != null && t.getTileType() == 0){
+                                if(t != null && t.getTileType() == Tile.TILE_T_BASE){
 
                                     //magic: this places the ice arrow in the direction relative to its starting position
                                     //whereas the actual positional coordinates cause it to be placed as if they came from
@@ -535,27 +535,27 @@ namespace RalveBex
                                         en.Y = tmpY;
                                     if(t.getObj()==null){
                                         double angle = Common.AngleBetweenInDegrees(st,en);
-                                        int direc = 0;
-                                        if(angle>45 && angle<=135) direc = 1;
-                                        if(angle>135 && angle<=225) direc = 2;
-                                        if(angle>225 && angle<=315) direc = 3;
+                                        int direc = Common.UP;
+                                        if(angle>45 && angle<=135) direc = Common.RIGHT;
+                                        if(angle>135 && angle<=225) direc = Common.DOWN;
+                                        if(angle>225 && angle<=315) direc = Common.LEFT;
 
                                         if(tmpArrow==null) {
-                                            if(selArrow ==0){
+                                            if(selArrow == Arrow.ARROW_BASIC){
                                                 tmpArrow = new BasicArrow(gameNode,t,direc);
-                                            } else if(selArrow == 1){
+                                            } else if(selArrow == Arrow.ARROW_ROTATE){
                                                 tmpArrow = new RotateArrow(gameNode,t,direc);
-                                            } else if(selArrow == 2){
+                                            } else if(selArrow == Arrow.ARROW_FLIP){
                                                 tmpArrow = new FlipArrow(gameNode,t,direc);
-                                            } else if(selArrow == 3){
+                                            } else if(selArrow == Arrow.ARROW_MELT){
                                                 tmpArrow = new MeltArrow(gameNode,t,direc);
-                                            } else if(selArrow == 4){
+                                            } else if(selArrow == Arrow.ARROW_TRAMPETTE){
                                                 tmpArrow = new CircusTrampette(gameNode,t,direc);
                                             }
                                         }
 
                                         if(tmpArrow != null){
-                                            if(selArrow != 4){
+                                            if(selArrow != Arrow.ARROW_TRAMPETTE){
                                                 while(tmpArrow.getDirection() != direc){
                                                     tmpArrow.rotateOnce();
                                                 }
@@ -571,11 +571,11 @@ namespace RalveBex
                     this.delPhase = false;
                     toogleDeleteMode(delPhase);
 
-                    if(!failed && completeState == 1){
+                    if(!failed && completeState == DmPack.LEVEL_UNLOCKED){
                         if(setupPhase){
                             Tile st = getTileFromPos(gesture.StartPosition.X,gesture.StartPosition.Y);
-                            if(st != null && st.getTileType() == 0){
-                                if(st.getObj() != null && st.getObj().getType() == 2){
+                            if(st != null && st.getTileType() == Tile.TILE_T_BASE){
+                                if(st.getObj() != null && st.getObj().getType() == TileObj.ARROW){
                                     Arrow ac = (Arrow)st.getObj();
                                     if(!ac.isFixed()){
                                         Vector2 s = new Vector2(gesture.StartPosition.X,gesture.StartPosition.Y);
@@ -584,12 +584,12 @@ namespace RalveBex
                                             s.Y = e.Y;
                                             e.Y = tmpY;
                                         double angle = Common.AngleBetweenInDegrees(s,e);
-                                        int direc = 0;
-                                        if(angle>45 && angle<=135) direc = 1;
-                                        if(angle>135 && angle<=225) direc = 2;
-                                        if(angle>225 && angle<=315) direc = 3;
+                                        int direc = Common.UP;
+                                        if(angle>45 && angle<=135) direc = Common.RIGHT;
+                                        if(angle>135 && angle<=225) direc = Common.DOWN;
+                                        if(angle>225 && angle<=315) direc = Common.LEFT;
 
-                                        if(ac.getArrowType() != 4){
+                                        if(ac.getArrowType() != Arrow.ARROW_TRAMPETTE){
                                             while(ac.getDirection() != direc){
                                                 ac.rotateOnce();
                                             }
@@ -617,13 +617,13 @@ namespace RalveBex
                     }
                 }
                 if(gesture.Type == GestureType.Pressed){
-                    if(!failed && completeState == 1){
+                    if(!failed && completeState == DmPack.LEVEL_UNLOCKED){
                         bool hitArrow = false;
                         bool hitTouchSpace = false;
 
                         if(delPhase){
                             Tile tmp2 = getTileFromPos(gesture.Position.X,gesture.Position.Y);
-                            if(tmp2 != null && tmp2.getObj() != null && tmp2.getObj().getType() == 2){
+                            if(tmp2 != null && tmp2.getObj() != null && tmp2.getObj().getType() == TileObj.ARROW){
                                 Arrow ac = (Arrow)tmp2.getObj();
                                 if(!ac.isFixed()){
                                     SoundManager.PlaySound("sound.tap");
@@ -640,9 +640,9 @@ namespace RalveBex
                                     } else {
                                         arrowCount.X = 912;
                                     }
-                                    int xy = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
-                                    arrowCount.Text = ""+xy;
-                                    if(xy==0){
+                                    int arrowsLeft = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
+                                    arrowCount.Text = ""+arrowsLeft;
+                                    if(arrowsLeft==0){
                                         hudCurArrow.Color.G = 0.1f;
                                         hudCurArrow.Color.B = 0.1f;
                                         hudCurArrow.Color.A = 0.7f;
@@ -668,12 +668,12 @@ namespace RalveBex
                         } else if(setupPhase){
                             Tile tmp = getTileFromPos(gesture.Position.X,gesture.Position.Y);
                             if(usedArrows[selArrow] < lvl.getArrowTypes()[selArrow]){
-                                if(tmp != null && tmp.getTileType() == 0){
+                                if(tmp != null && tmp.getTileType() == Tile.TILE_T_BASE){
                                     createArrowAtTile(tmp);
                                     gesture.Handled = true;
                                 }
                             } else {
-                                if(tmp != null && tmp.getObj() != null && tmp.getObj().getType() == 2){
+                                if(tmp != null && tmp.getObj() != null && tmp.getObj().getType() == TileObj.ARROW){
                                     Arrow ac = (Arrow)tmp.getObj();
                                     if(!ac.isFixed()){
                                         SoundManager.PlaySound("sound.tap");
@@ -727,7 +727,7 @@ namespace RalveBex
                             resetPuzzle(false,true);
                             gesture.Handled = true;
                         } else if(Common.Contains(continuePos,gesture.Position)){
-                            if((completeState == 3 || completeState == 2)
+                            if((completeState == DmPack.LEVEL_WIN || completeState == DmPack.LEVEL_COMPLETE)
                                 && lvl.GetLevelId()<LevelGenerator.getLevelCount(MainGame.getCurPack(),lvl.GetWorldId())
                                 &&!DmPlayer.instance.getPack(thePackId).isLevelLocked(lvl.GetWorldId(),lvl.GetLevelId()+1)){
                                 SoundManager.PlaySound("sound.tap");
@@ -736,7 +736,7 @@ namespace RalveBex
                             }
                         } else if(Common.Contains(levelSelectPos,gesture.Position)){
                             SoundManager.PlaySound("sound.tap");
-                            MainGame.setState(4);
+                            MainGame.setState(MainGame.STATE_LVLSELECT);
                             gesture.Handled = true;
                         }
                     }
@@ -748,7 +748,7 @@ namespace RalveBex
         {
             ts.Update(dt);
 
-            if(completeState != 1 || failed){
+            if(completeState != DmPack.LEVEL_UNLOCKED || failed){
                 if(fadeResultTimer < FADE_TIME){
                     fadeResultTimer += dt;
                     if(fadeResultTimer >= FADE_TIME){
@@ -789,7 +789,7 @@ namespace RalveBex
                 }
             }
 
-            if(!failed && completeState == 1){
+            if(!failed && completeState == DmPack.LEVEL_UNLOCKED){
                 if(ts.isTurnOver()){
                     SoundManager.ResetSfxPrevents();
                 }
@@ -799,7 +799,7 @@ namespace RalveBex
                 t.Update(dt,setupPhase);
             }
 
-            if(!failed || completeState == 1){
+            if(!failed || completeState == DmPack.LEVEL_UNLOCKED){
                 if(!setupPhase){
                     if(ts.isTurnOver()){
                         foreach(Minion m in minions){
@@ -818,14 +818,14 @@ namespace RalveBex
                 }
 
                 if(rotatorComplete != null){
-                    rotatorComplete.Angle -= (dt*90)*(float)(Math.PI/180.0f);
+                    rotatorComplete.Angle -= (dt*90)*Common.DEG2RAD;
                 }
 
                 if(ts.isTurnOver()){
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 0){
+                        if(m.GetMinionType() == Common.MINION_PENGUIN){
                             foreach(Minion m2 in minions){
-                                if(m2.GetMinionType() == 2){
+                                if(m2.GetMinionType() == Common.MINION_ICECUBE){
                                     if(((Penguin)m).GetTile() == ((IceCubeGeneric)m2).GetTile()){
                                         ((IceCubeGeneric)m2).crush();
                                     }
@@ -836,9 +836,9 @@ namespace RalveBex
 
                     List<Minion> mtRem = new List<Minion>();
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 0){
+                        if(m.GetMinionType() == Common.MINION_PENGUIN){
                             if(m.GetTile().containsObj()){
-                                if(m.GetTile().getObj().getType() == 4){
+                                if(m.GetTile().getObj().getType() == TileObj.PICKUP){
                                     Pickup tmp = (Pickup)m.GetTile().getObj();
                                     if(!tmp.isCollected()){
                                         tmp.pickup();
@@ -846,7 +846,7 @@ namespace RalveBex
                                         textCane.Text = ""+fishPicked+" / "+totalFish;
                                     }
                                 }
-                                if(m.GetTile().getObj().getType() == 3){
+                                if(m.GetTile().getObj().getType() == TileObj.GOAL){
                                     mtRem.Add(m);
                                     penguinsCleared+=((Penguin)m).getValue();
                                     textPen.Text = ""+penguinsCleared+ " / "+totalPenguins;
@@ -870,31 +870,31 @@ namespace RalveBex
                     mtRem.Clear();
 
                     if(penguinsCleared == totalPenguins && (!MainGame.Is100Mode || totalFish == fishPicked)){
-                        if(completeState == 1){
+                        if(completeState == DmPack.LEVEL_UNLOCKED){
                             SoundManager.StopLoopedMusic();
                             SoundManager.StopAllSfx();
                             if(totalFish == fishPicked){
-                                completeState = 3;
+                                completeState = DmPack.LEVEL_WIN;
                                 SoundManager.PlayMusic("jingle.done",false);
                                 if(SoundManager.HasExtraCompleteSounds()){
                                     SoundManager.PlaySound("jingle.worn.done",true);
                                 }
                             } else {
-                                completeState = 2;
+                                completeState = DmPack.LEVEL_COMPLETE;
                                 SoundManager.PlayMusic("jingle.pass",false);
                                 if(SoundManager.HasExtraCompleteSounds()){
                                     SoundManager.PlaySound("jingle.worn.pass",true);
                                 }
                             }
-                            bool was100zz = false;
+                            bool was100 = false;
                             if(DmPlayer.instance.getPack(thePackId).is100Percent()){
-                                was100zz = true;
+                                was100 = true;
                             }
-                            foreach(Tutorial trial in tuts){
-                                trial.saveToDataModel();
+                            foreach(Tutorial tutorial in tuts){
+                                tutorial.saveToDataModel();
                             }
 
-                            if(DmPlayer.instance.getPack(thePackId).getLevelCompleteState(lvl.GetWorldId(),lvl.GetLevelId()) == 1){
+                            if(DmPlayer.instance.getPack(thePackId).getLevelCompleteState(lvl.GetWorldId(),lvl.GetLevelId()) == DmPack.LEVEL_UNLOCKED){
                                 DmPlayer.instance.getPack(thePackId).unlockNextLevel(lvl.GetWorldId());
                             }
                             DmPlayer.instance.getPack(thePackId).setLevelCompleteState(lvl.GetWorldId(),lvl.GetLevelId(),completeState);
@@ -904,10 +904,10 @@ namespace RalveBex
                             if(MainGame.Is100Mode){
                                 if(lvl.GetLevelId() == LevelGenerator.getLevelCount(MainGame.getCurPack(),lvl.GetWorldId())-1){
                                     MainGame.Completed100Node = lvl.GetWorldId();
-                                    MainGame.setState(5);
+                                    MainGame.setState(MainGame.STATE_WORLDSELECT);
                                 }
                             } else {
-                                if((DmPlayer.instance.getPack(thePackId).is100Percent() && !was100zz)
+                                if((DmPlayer.instance.getPack(thePackId).is100Percent() && !was100)
                                    ||
                                    (DmPlayer.instance.getPack(thePackId).is100Percent() && LevelGenerator.getLevelCount(MainGame.getCurPack(),lvl.GetWorldId())==lvl.GetLevelId()+1)
                                     ){
@@ -928,7 +928,7 @@ namespace RalveBex
                                 }
                             }
 
-                            if(completeState == 3){
+                            if(completeState == DmPack.LEVEL_WIN){
                                 Sprite complete1 = new PenguinPanic.Sprite("HUD.LevelComplete");
                                 complete1.X = completeBackPos.X;
                                 complete1.Y = completeBackPos.Y;
@@ -1058,15 +1058,15 @@ namespace RalveBex
                     }
                     mtRem.Clear();
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 2){
+                        if(m.GetMinionType() == Common.MINION_ICECUBE){
                             ((IceCubeGeneric)m).PerformSinkCheck();
                         }
                     }
 
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 1){
+                        if(m.GetMinionType() == Common.MINION_SHARK){
                             foreach(Minion m2 in minions){
-                                if(m2.GetMinionType() == 2 && !((IceCubeGeneric)m2).isCrushed()){
+                                if(m2.GetMinionType() == Common.MINION_ICECUBE && !((IceCubeGeneric)m2).isCrushed()){
                                     if(m.GetTile().Equals(m2.GetTile())){
                                         mtRem.Add(m);
                                     }
@@ -1087,9 +1087,9 @@ namespace RalveBex
                     mtRem.Clear();
 
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 0){
+                        if(m.GetMinionType() == Common.MINION_PENGUIN){
                             foreach(Minion m2 in minions){
-                                if(m2.GetMinionType() == 0 && m != m2){
+                                if(m2.GetMinionType() == Common.MINION_PENGUIN && m != m2){
                                     if(((Penguin)m).GetTile() == ((Penguin)m2).GetTile() && ((Penguin)m).getDirection()==((Penguin)m2).getDirection()){
                                         if(!((Penguin)m).isHidden() && !((Penguin)m2).isHidden()){
                                             ((Penguin)m).increaseValue(((Penguin)m2).getValue());
@@ -1114,9 +1114,9 @@ namespace RalveBex
                     mtRem.Clear();
 
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 1){
+                        if(m.GetMinionType() == Common.MINION_SHARK){
                             foreach(Minion m2 in minions){
-                                if(m2.GetMinionType() == 0){
+                                if(m2.GetMinionType() == Common.MINION_PENGUIN){
                                     if(m.GetTile().Equals(m2.GetTile())){
                                         //shark hits penguin
                                         ((Shark)m).attack();
@@ -1154,45 +1154,45 @@ namespace RalveBex
                     mtRem.Clear();
 
                     foreach(Minion m in minions){
-                        if(m.GetMinionType() == 0 && m.getMoveType() == 0){
+                        if(m.GetMinionType() == Common.MINION_PENGUIN && m.getMoveType() == Common.MOVE_WALK){
                             foreach(Minion  m2 in minions){
-                                if(m2.GetMinionType() == 2 && !((IceCubeGeneric)m2).isCrushed() && !((IceCubeGeneric)m2).isSunk()){
+                                if(m2.GetMinionType() == Common.MINION_ICECUBE && !((IceCubeGeneric)m2).isCrushed() && !((IceCubeGeneric)m2).isSunk()){
                                     if(m.GetDestTile() == m2.GetTile()){
                                         int td = ((Penguin)m).getDirection();
                                         bool canMove = true;
                                         Tile curItemDest = m2.GetTile();
                                         Tile beforeMove = m2.GetTile().getTile(td);
                                         
-                                        if(m.GetDestTile().getObj()!= null && m.GetDestTile().getObj().getType() == 2 && ((Arrow)m.GetDestTile().getObj()).getArrowType() == 4
+                                        if(m.GetDestTile().getObj()!= null && m.GetDestTile().getObj().getType() == TileObj.ARROW && ((Arrow)m.GetDestTile().getObj()).getArrowType() == Arrow.ARROW_TRAMPETTE
                                            && ((CircusTrampette)m.GetDestTile().getObj()).getTargetTile((IceCubeGeneric)m2) == m.GetDestTile()){
                                             canMove = false;
                                         } else if(beforeMove == null){
                                             canMove = false;
                                         } else {
                                             foreach(Minion m3 in minions){
-                                                if(m3.GetMinionType() == 2 && m3.GetTile() == beforeMove && !((IceCubeGeneric)m3).isCrushed() && !((IceCubeGeneric)m3).isSunk()){
+                                                if(m3.GetMinionType() == Common.MINION_ICECUBE && m3.GetTile() == beforeMove && !((IceCubeGeneric)m3).isCrushed() && !((IceCubeGeneric)m3).isSunk()){
                                                     canMove = false;
                                                 }
                                             }
                                             if(canMove){
-                                                if(!beforeMove.isEmpty(minions,true,2)
-                                                   && !(curItemDest.getObj() != null && curItemDest.getObj().getType() == 2 && ((Arrow)curItemDest.getObj()).getArrowType() == 4
+                                                if(!beforeMove.isEmpty(minions,true,Common.MINION_ICECUBE)
+                                                   && !(curItemDest.getObj() != null && curItemDest.getObj().getType() == TileObj.ARROW && ((Arrow)curItemDest.getObj()).getArrowType() == Arrow.ARROW_TRAMPETTE
                                                         && ((CircusTrampette)curItemDest.getObj()).getTargetTile((IceCubeGeneric)m2) != m.GetDestTile())
-                                                   && beforeMove.isBlocking(0,2)){
+                                                   && beforeMove.isBlocking(Common.MOVE_WALK,Common.MINION_ICECUBE)){
                                                     canMove = false;
                                                 }
                                             }
                                         }
 
                                         if(canMove){
-                                            if(!(m.GetDestTile().getObj() != null && m.GetDestTile().getObj().getType() == 2 && ((Arrow)m.GetDestTile().getObj()).getArrowType() == 4
+                                            if(!(m.GetDestTile().getObj() != null && m.GetDestTile().getObj().getType() == TileObj.ARROW && ((Arrow)m.GetDestTile().getObj()).getArrowType() == Arrow.ARROW_TRAMPETTE
                                                && ((CircusTrampette)m.GetDestTile().getObj()).getTargetTile((IceCubeGeneric)m2) != m.GetDestTile())){
                                                 ((IceCubeGeneric)m2).setDest(td,beforeMove);
                                             }
                                         } else {
                                             m2.GetTile().overrideBlock(true);
                                             foreach(Minion m3 in minions){
-                                                if(m3.GetMinionType() == 0 && m3.GetDestTile() == m2.GetTile()){
+                                                if(m3.GetMinionType() == Common.MINION_PENGUIN && m3.GetDestTile() == m2.GetTile()){
                                                     ((Penguin)m3).recalculateDest();
                                                 }
                                             }
@@ -1243,10 +1243,10 @@ namespace RalveBex
                     }
                 }
 
-                Minion mmd = minions.ElementAt(0);
-                if(mmd is IceCubeGeneric && (((IceCubeGeneric)mmd).isSunk() || ((IceCubeGeneric)mmd).isCrushed())){
-                    drawOrder.Remove(mmd);
-                    iceMesh.Add(mmd);
+                Minion firstMinion = minions.ElementAt(0);
+                if(firstMinion is IceCubeGeneric && (((IceCubeGeneric)firstMinion).isSunk() || ((IceCubeGeneric)firstMinion).isCrushed())){
+                    drawOrder.Remove(firstMinion);
+                    iceMesh.Add(firstMinion);
                 }
 
                 foreach(IceCubeGeneric m in iceMesh){
@@ -1358,7 +1358,7 @@ namespace RalveBex
             this.penguinsCleared = 0;
             this.fishPicked = 0;
             failed = false;
-            this.completeState = 1;
+            this.completeState = DmPack.LEVEL_UNLOCKED;
 
             if(hardReset){
                 foreach(Arrow a in createdArrows){
@@ -1382,9 +1382,9 @@ namespace RalveBex
                 arrowCount.X = 912;
             }
 
-            int xy = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
-            arrowCount.Text = ""+xy;
-            if(xy==0){
+            int arrowsLeft = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
+            arrowCount.Text = ""+arrowsLeft;
+            if(arrowsLeft==0){
                 hudCurArrow.Color.G = 0.1f;
                 hudCurArrow.Color.B = 0.1f;
                 hudCurArrow.Color.A = 0.7f;
@@ -1406,8 +1406,8 @@ namespace RalveBex
 
         public void processArrowSelectInput(Gesture gesture){
             asp.NotifyInput(gesture);
-            if(asp.getSelection() != -1){
-                if(asp.getSelection() == -2){
+            if(asp.getSelection() != ArrowSelectPanel.PANEL_NULL){
+                if(asp.getSelection() == ArrowSelectPanel.PANEL_CLOSE){
                     asp.removeSprites(popupNode);
                     asp = null;
                 } else {
@@ -1430,9 +1430,9 @@ namespace RalveBex
                     } else {
                         arrowCount.X = 912;
                     }
-                    int xy = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
+                    int arrowsLeft = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
                     if(arrowTex!=null){
-                        if(xy==0){
+                        if(arrowsLeft==0){
                             hudCurArrow.Color.G = 0.1f;
                             hudCurArrow.Color.B = 0.1f;
                             hudCurArrow.Color.A = 0.7f;
@@ -1442,7 +1442,7 @@ namespace RalveBex
                             hudCurArrow.Color.A = 1f;
                         }
                     }
-                    arrowCount.Text = ""+xy;
+                    arrowCount.Text = ""+arrowsLeft;
                 }
             }
         }
@@ -1503,19 +1503,19 @@ namespace RalveBex
 
         public void createArrowAtTile(Tile startT){
             if(startT.getObj() == null){
-                int direc = 0;
+                int direc = Common.UP;
 
                 Arrow tmpArrow = null;
 
-                if(selArrow ==0){
+                if(selArrow == Arrow.ARROW_BASIC){
                     tmpArrow = new BasicArrow(gameNode,startT,direc);
-                } else if(selArrow == 1){
+                } else if(selArrow == Arrow.ARROW_ROTATE){
                     tmpArrow = new RotateArrow(gameNode,startT,direc);
-                } else if(selArrow == 2){
+                } else if(selArrow == Arrow.ARROW_FLIP){
                     tmpArrow = new FlipArrow(gameNode,startT,direc);
-                } else if(selArrow == 3){
+                } else if(selArrow == Arrow.ARROW_MELT){
                     tmpArrow = new MeltArrow(gameNode,startT,direc);
-                } else if(selArrow == 4){
+                } else if(selArrow == Arrow.ARROW_TRAMPETTE){
                     tmpArrow = new CircusTrampette(gameNode,startT,direc);
                 }
 
@@ -1531,9 +1531,9 @@ namespace RalveBex
                     } else {
                         arrowCount.X = 912;
                     }
-                    int xy = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
+                    int arrowsLeft = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
                     if(arrowTex!=null){
-                        if(xy==0){
+                        if(arrowsLeft==0){
                             hudCurArrow.Color.G = 0.1f;
                             hudCurArrow.Color.B = 0.1f;
                             hudCurArrow.Color.A = 0.7f;
@@ -1543,10 +1543,10 @@ namespace RalveBex
                             hudCurArrow.Color.A = 1f;
                         }
                     }
-                    arrowCount.Text = ""+xy;
+                    arrowCount.Text = ""+arrowsLeft;
                 }
             } else {
-                if(startT!=null && startT.getObj() != null && startT.getObj().getType() == 2){
+                if(startT!=null && startT.getObj() != null && startT.getObj().getType() == TileObj.ARROW){
                     Arrow ac = (Arrow)startT.getObj();
                     if(!ac.isFixed()){
                         ac.rotateOnce();
@@ -1557,22 +1557,22 @@ namespace RalveBex
 
         public void createArrowAtTile(Tile t, double angle){
             if(t.getObj() == null){
-                int direc = 0;
-                if(angle>45 && angle<=135) direc = 1;
-                if(angle>135 && angle<=225) direc = 2;
-                if(angle>225 && angle<=315) direc = 3;
+                int direc = Common.UP;
+                if(angle>45 && angle<=135) direc = Common.RIGHT;
+                if(angle>135 && angle<=225) direc = Common.DOWN;
+                if(angle>225 && angle<=315) direc = Common.LEFT;
 
                 Arrow tmpArrow = null;
 
-                if(selArrow ==0){
+                if(selArrow == Arrow.ARROW_BASIC){
                     tmpArrow = new BasicArrow(gameNode,t,direc);
-                } else if(selArrow == 1){
+                } else if(selArrow == Arrow.ARROW_ROTATE){
                     tmpArrow = new RotateArrow(gameNode,t,direc);
-                } else if(selArrow == 2){
+                } else if(selArrow == Arrow.ARROW_FLIP){
                     tmpArrow = new FlipArrow(gameNode,t,direc);
-                } else if(selArrow == 3){
+                } else if(selArrow == Arrow.ARROW_MELT){
                     tmpArrow = new MeltArrow(gameNode,t,direc);
-                } else if(selArrow == 4){
+                } else if(selArrow == Arrow.ARROW_TRAMPETTE){
                     tmpArrow = new CircusTrampette(gameNode,t,direc);
                 }
 
@@ -1592,9 +1592,9 @@ namespace RalveBex
                     } else {
                         arrowCount.X = 912;
                     }
-                    int xy = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
+                    int arrowsLeft = lvl.getArrowTypes()[selArrow]-usedArrows[selArrow];
                     if(arrowTex!=null){
-                        if(xy==0){
+                        if(arrowsLeft==0){
                             hudCurArrow.Color.G = 0.1f;
                             hudCurArrow.Color.B = 0.1f;
                             hudCurArrow.Color.A = 0.7f;
@@ -1604,7 +1604,7 @@ namespace RalveBex
                             hudCurArrow.Color.A = 1f;
                         }
                     }
-                    arrowCount.Text = ""+xy;
+                    arrowCount.Text = ""+arrowsLeft;
                 }
             }
         }

@@ -8,8 +8,6 @@ namespace RalveBex.Game.Puzzle
 {
 	public class Level
 	{
-		public const int TILE_SIZE = Tile.TILE_WIDTH;
-
 		private int[] arrowTypes;
 		private int themeId;
 		private RawLevel rawLvl;
@@ -19,8 +17,7 @@ namespace RalveBex.Game.Puzzle
 			themeId = theme;
 			this.rawLvl = rawLvl;
 						
-			string properties = rawLvl.arrows;
-			string[] arrowsInfo = properties.Split(new char[]{','});
+			string[] arrowsInfo = rawLvl.arrows.Split(new char[]{','});
 			int db = -1;
 			int lr = -1;
 			int gr = -1;

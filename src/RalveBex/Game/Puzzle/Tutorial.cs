@@ -113,8 +113,7 @@ namespace RalveBex.Game.Puzzle
             {
                 node.RemoveChild(pages[i - 1], true);
                 pages[i - 1] = null;
-                Texture2D tex = loadedTextures["Tutorial." + tutorialNo + "." + i];
-                tex.Dispose();
+                loadedTextures["Tutorial." + tutorialNo + "." + i].Dispose();
             }
         }
 
@@ -186,7 +185,7 @@ namespace RalveBex.Game.Puzzle
 
                         if (tile.getObj() != null && tile.getObj() is BasicArrow)
                         {
-                            if (((BasicArrow)tile.getObj()).getDirection() == 3)
+                            if (((BasicArrow)tile.getObj()).getDirection() == Common.LEFT)
                             {
                                 curPage++;
                                 pagesUpdated = true;
@@ -244,7 +243,7 @@ namespace RalveBex.Game.Puzzle
 
                     if (tile.getObj() != null && tile.getObj() is BasicArrow)
                     {
-                        if (((BasicArrow)tile.getObj()).getDirection() == 3)
+                        if (((BasicArrow)tile.getObj()).getDirection() == Common.LEFT)
                         {
                             curPage++;
                             pagesUpdated = true;
