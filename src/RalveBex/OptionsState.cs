@@ -50,10 +50,10 @@ namespace RalveBex
 			backButton.X = 200;
 			backButton.Y = 100;
 			AddChild(backButton);
-			backTouch = new Rectangle((int)(backButton.X - ((PixelBuffer)ResourceManager.getTexture("Buttons.Options.Back")).Width / 2),
-										(int)(backButton.Y - ((PixelBuffer)ResourceManager.getTexture("Buttons.Options.Back")).Height / 2),
-														((PixelBuffer)ResourceManager.getTexture("Buttons.Options.Back")).Width,
-														((PixelBuffer)ResourceManager.getTexture("Buttons.Options.Back")).Height);
+			backTouch = new Rectangle((int)(backButton.X - ResourceManager.getTexture("Buttons.Options.Back").Width / 2),
+										(int)(backButton.Y - ResourceManager.getTexture("Buttons.Options.Back").Height / 2),
+														ResourceManager.getTexture("Buttons.Options.Back").Width,
+														ResourceManager.getTexture("Buttons.Options.Back").Height);
 
 			yesTouch = new Rectangle(320, 224, 158, 60);
 			noTouch = new Rectangle(484, 224, 158, 60);
@@ -75,12 +75,12 @@ namespace RalveBex
 			volMusic = new ToggleSwitch(this, volMusicPos, SoundManager.isMusicEnabled);
 			volSfx = new ToggleSwitch(this, volSfxPos, SoundManager.isSfxEnabled);
 
-			resetOrigin = new Vector2(((PixelBuffer)ResourceManager.getTexture("Buttons.ResetData")).Width / 2, ((PixelBuffer)ResourceManager.getTexture("Buttons.ResetData")).Height / 2);
+			resetOrigin = new Vector2(ResourceManager.getTexture("Buttons.ResetData").Width / 2, ResourceManager.getTexture("Buttons.ResetData").Height / 2);
 
-			resetTouch = new Rectangle((int)(resetPos.X - (((PixelBuffer)ResourceManager.getTexture("Buttons.ResetData")).Width / 2 + 15)),
-										(int)(resetPos.Y - (((PixelBuffer)ResourceManager.getTexture("Buttons.ResetData")).Height / 2 + 15)),
-											((PixelBuffer)ResourceManager.getTexture("Buttons.ResetData")).Width + 30,
-										((PixelBuffer)ResourceManager.getTexture("Buttons.ResetData")).Height + 30);
+			resetTouch = new Rectangle((int)(resetPos.X - (ResourceManager.getTexture("Buttons.ResetData").Width / 2 + 15)),
+										(int)(resetPos.Y - (ResourceManager.getTexture("Buttons.ResetData").Height / 2 + 15)),
+											ResourceManager.getTexture("Buttons.ResetData").Width + 30,
+										ResourceManager.getTexture("Buttons.ResetData").Height + 30);
 		}
 
 		public bool blocksDraw()

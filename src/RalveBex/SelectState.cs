@@ -49,10 +49,10 @@ namespace RalveBex
 			backButton.X = Game.Common.HUD_BOT_ICE.X - 10;
 			backButton.Y = Game.Common.HUD_BOT_ICE.Y + 100;
 			AddChild(backButton);
-			backTouch = new Rectangle(backButton.X - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width / 2,
-										backButton.Y - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height / 2,
-														((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width,
-														((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height);
+			backTouch = new Rectangle(backButton.X - ResourceManager.getTexture("Buttons.Back").Width / 2,
+										backButton.Y - ResourceManager.getTexture("Buttons.Back").Height / 2,
+														ResourceManager.getTexture("Buttons.Back").Width,
+														ResourceManager.getTexture("Buttons.Back").Height);
 		}
 
 		private void init()

@@ -59,8 +59,8 @@ namespace RalveBex
 			bganim.addNodeOverBG(this, AppMain.Height / 2);
 			
 			buttonOrigin = new Vector2(
-				(float)(((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width / 2),
-				(float)(((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height / 2)
+				ResourceManager.getTexture("Buttons.Back").Width / 2,
+				ResourceManager.getTexture("Buttons.Back").Height / 2
 			);
 			
 			backPos = new Vector2(
@@ -85,28 +85,28 @@ namespace RalveBex
 			);
 			extrasPos = new Vector2(
 				AppMain.Width / 2
-				- ((PixelBuffer)ResourceManager.getTexture("Dialog.Papa")).Width / 2
+				- ResourceManager.getTexture("Dialog.Papa").Width / 2
 				+ 220,
 				AppMain.Height / 2
 				- 120
 			);
 			backTouch = new Rectangle(
-				(int)(backPos.X - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width / 2),
-				(int)(backPos.Y - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height / 2),
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width,
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height
+				(int)(backPos.X - ResourceManager.getTexture("Buttons.Back").Width / 2),
+				(int)(backPos.Y - ResourceManager.getTexture("Buttons.Back").Height / 2),
+				ResourceManager.getTexture("Buttons.Back").Width,
+				ResourceManager.getTexture("Buttons.Back").Height
 			);
 			movieTouch = new Rectangle(
-				(int)(moviePos.X - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width / 2),
-				(int)(moviePos.Y - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height / 2),
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width,
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height
+				(int)(moviePos.X - ResourceManager.getTexture("Buttons.Back").Width / 2),
+				(int)(moviePos.Y - ResourceManager.getTexture("Buttons.Back").Height / 2),
+				ResourceManager.getTexture("Buttons.Back").Width,
+				ResourceManager.getTexture("Buttons.Back").Height
 			);
 			extrasTouch = new Rectangle(
 				(int)extrasPos.X,
 				(int)extrasPos.Y,
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Extras")).Width,
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Extras")).Height
+				ResourceManager.getTexture("Buttons.Extras").Width,
+				ResourceManager.getTexture("Buttons.Extras").Height
 			);
 			
 			buttonBack = new Sprite("Buttons.Back");
@@ -167,10 +167,10 @@ namespace RalveBex
 			
 			for (int i = 0; i < RalveBex.Game.DataModel.DmPlayer.instance.getPack(MainGame.getCurPack()).getNodeCount(); ++i)
 			{
-				worldTouch[i] = new Rectangle ( worldPos[i].X - (float)((PixelBuffer)ResourceManager.getTexture("Node.Available")).Width,
-				                      			worldPos[i].Y - (float)((PixelBuffer)ResourceManager.getTexture("Node.Available")).Height,
-				                      			((PixelBuffer)ResourceManager.getTexture("Node.Available")).Width * 2,
-				                      			((PixelBuffer)ResourceManager.getTexture("Node.Available")).Height * 2);
+				worldTouch[i] = new Rectangle ( worldPos[i].X - ResourceManager.getTexture("Node.Available").Width,
+				                      			worldPos[i].Y - ResourceManager.getTexture("Node.Available").Height,
+				                      			ResourceManager.getTexture("Node.Available").Width * 2,
+				                      			ResourceManager.getTexture("Node.Available").Height * 2);
 				
 				glowSprite[i] = new Sprite("Node.Glow");
 				glowSprite[i].CenterSprite();

@@ -76,24 +76,24 @@ namespace RalveBex.Framework.UI
             extrasPos = new Vector2(20, 10);
 
             puzzleTouch = new Rectangle((int)puzzlePos.X, (int)puzzlePos.Y,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Puzzle")).Width,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Puzzle")).Height);
+                ResourceManager.getTexture("Buttons.Puzzle").Width,
+                ResourceManager.getTexture("Buttons.Puzzle").Height);
 
             tutorialsTouch = new Rectangle((int)tutorialsPos.X, (int)tutorialsPos.Y,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Tutorials")).Width,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Tutorials")).Height);
+                ResourceManager.getTexture("Buttons.Tutorials").Width,
+                ResourceManager.getTexture("Buttons.Tutorials").Height);
 
             optionsTouch = new Rectangle((int)optionsPos.X, (int)optionsPos.Y,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Options")).Width,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Options")).Height);
+                ResourceManager.getTexture("Buttons.Options").Width,
+                ResourceManager.getTexture("Buttons.Options").Height);
 
             extrasTouch = new Rectangle((int)extrasPos.X, (int)extrasPos.Y,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Extras")).Width,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Extras")).Height);
+                ResourceManager.getTexture("Buttons.Extras").Width,
+                ResourceManager.getTexture("Buttons.Extras").Height);
 
             creditsTouch = new Rectangle((int)(extrasPos.X + extrasTouch.Width + 20), (int)extrasPos.Y,
-                ((Texture2D)ResourceManager.getTexture("UI.Buttons.Info")).Width,
-                ((Texture2D)ResourceManager.getTexture("UI.Buttons.Info")).Height); ;
+                ResourceManager.getTexture("UI.Buttons.Info").Width,
+                ResourceManager.getTexture("UI.Buttons.Info").Height);
 
             buttonPlay = new PenguinPanic.Sprite("Buttons.Puzzle");
             buttonPlay.X = puzzlePos.X;
