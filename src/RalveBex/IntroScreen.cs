@@ -90,10 +90,10 @@ namespace RalveBex{
                     //
                     float fade = (TIMER_FADE - timer) / TIMER_FADE;
                     if (fade > 0) {
-                        ((PenguinPanic.Sprite)intro1).Color.A = fade;
+                        intro1.Color.A = fade;
                         tapButton.Color.A = fade;
                     } else {
-                        ((PenguinPanic.Sprite)intro2).Color.A = 0;
+                        intro2.Color.A = 0;
                         tapButton.Color.A = 0;
                         this.AddChild(intro2, 0);
                         this.RemoveChild(intro1, true);
@@ -105,10 +105,10 @@ namespace RalveBex{
                     //
                     //  Fading In...
                     //
-                    ((PenguinPanic.Sprite)intro2).Color.A = timer / TIMER_FADE;
+                    intro2.Color.A = timer / TIMER_FADE;
                     tapButton.Color.A = timer / TIMER_FADE;
                     if (timer > TIMER_FADE) {
-                        ((PenguinPanic.Sprite)intro2).Color.A = 1;
+                        intro2.Color.A = 1;
                         tapButton.Color.A = 1;
                         timer = 0;
                         state++;
@@ -128,11 +128,11 @@ namespace RalveBex{
                     //
                     float fade2 = (TIMER_FADE - timer) / TIMER_FADE;
                     if (fade2 > 0) {
-                        ((PenguinPanic.Sprite)intro2).Color.A = fade2;
+                        intro2.Color.A = fade2;
                         tapButton.Color.A = fade2;
 
                     } else {
-                        ((PenguinPanic.Sprite)intro3).Color.A = 0;
+                        intro3.Color.A = 0;
                         tapButton.Color.A = 0;
                         this.AddChild(intro3, 0);
                         this.RemoveChild(intro2, true);
@@ -144,10 +144,10 @@ namespace RalveBex{
                     //
                     //  Fading In...
                     //
-                    ((PenguinPanic.Sprite)intro3).Color.A = timer / TIMER_FADE;
+                    intro3.Color.A = timer / TIMER_FADE;
                     tapButton.Color.A = timer / TIMER_FADE;
                     if (timer > TIMER_FADE) {
-                        ((PenguinPanic.Sprite)intro3).Color.A = 1;
+                        intro3.Color.A = 1;
                         tapButton.Color.A = 1;
                         timer = 0;
                         state++;
@@ -169,7 +169,7 @@ namespace RalveBex{
                     //
                     float fade3 = (TIMER_FADE - timer) / TIMER_FADE;
                     if (fade3 > 0) {
-                        ((PenguinPanic.Sprite)intro3).Color.A = fade3;
+                        intro3.Color.A = fade3;
                         tapButton.Color.A = fade3;
 
 
