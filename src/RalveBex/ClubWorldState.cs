@@ -302,7 +302,7 @@ namespace RalveBex
                     SoundManager.PlaySound("sound.tap");
                     SoundManager.PlayMusic("music.menu", true);
                     
-					MainGame.setState(11);
+					MainGame.setState(MainGame.STATE_THEMESELECT);
                 }
                 else if (DmPlayer.instance.getPack(MainGame.getCurPack()).getNodeCount() > 0 && Common.Contains(worldTouch[0], gesture.Position)) 		{
                     if (DmPlayer.instance.getPack(0).is100Percent())

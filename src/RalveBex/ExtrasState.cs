@@ -223,7 +223,7 @@ namespace RalveBex
                     else if (Common.Contains(backTouch, gesture.Position))
                     {
                         SoundManager.PlaySound("sound.tap");
-                        MainGame.setState(3);
+                        MainGame.setState(MainGame.STATE_MENUSELECT);
                     }
                     else if (Common.Contains(leftTouch, gesture.Position))
                     {

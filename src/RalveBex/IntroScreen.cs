@@ -195,7 +195,7 @@ namespace RalveBex{
                         SoundManager.PlayMusic("music.menu", true);
                     }
 
-                    MainGame.setState(5);
+                    MainGame.setState(MainGame.STATE_WORLDSELECT);
 
                     break;
             }

@@ -141,7 +141,7 @@ namespace RalveBex
 					if (Game.Common.Contains(backTouch, gesture.Position))
 					{
 						SoundManager.PlaySound("sound.tap");
-						MainGame.setState(3);
+						MainGame.setState(MainGame.STATE_MENUSELECT);
 					}
 					else if (Game.Common.Contains(resetTouch, gesture.Position))
 					{

@@ -119,7 +119,7 @@ namespace RalveBex
 			if (gesture.Type == GestureType.Tap && Game.Common.Contains(backTouch, gesture.Position))
 			{
 				SoundManager.PlaySound("sound.tap");
-				MainGame.setState(5);
+				MainGame.setState(MainGame.STATE_WORLDSELECT);
 				gesture.Handled = true;
 			}
 			else

@@ -391,7 +391,7 @@ namespace RalveBex
 					{
 						SoundManager.PlayMusic("music.menu", true);
 					}
-					MainGame.setState(11);
+					MainGame.setState(MainGame.STATE_THEMESELECT);
 				}
 				else if (Common.Contains(movieTouch, gesture.Position))
 				{

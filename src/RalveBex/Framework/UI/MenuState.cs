@@ -163,26 +163,26 @@ namespace RalveBex.Framework.UI
                     {
                         SoundManager.PlaySound("sound.tap");
                         PenguinPanic.BGAnimCircus.Instance.removeFromNode();
-                        MainGame.setState(11);
+                        MainGame.setState(MainGame.STATE_THEMESELECT);
                     }
                     else if (Common.Contains(tutorialsTouch, gesture.Position))
                     {
                         SoundManager.PlaySound("sound.tap");
                         PenguinPanic.BGAnimCircus.Instance.removeFromNode();
-                        MainGame.setState(12);
+                        MainGame.setState(MainGame.STATE_TUTORIALS);
                     }
                     else if (Common.Contains(extrasTouch, gesture.Position))
                     {
                         SoundManager.PlaySound("sound.tap");
                         PenguinPanic.BGAnimCircus.Instance.removeFromNode();
-                        MainGame.setState(10);
+                        MainGame.setState(MainGame.STATE_EXTRAS);
                         
                     }
                     else if (Common.Contains(optionsTouch, gesture.Position))
                     {
                         SoundManager.PlaySound("sound.tap");
                         PenguinPanic.BGAnimCircus.Instance.removeFromNode();
-                        MainGame.setState(6);
+                        MainGame.setState(MainGame.STATE_OPTIONS);
                     }
                     else if (Common.Contains(creditsTouch, gesture.Position))
                     {

@@ -313,7 +313,7 @@ namespace RalveBex.Framework.UI
                 {
                     SoundManager.PlaySound("sound.tap");
                     MainGame.NullifyTheme = true;
-                    MainGame.setState(3);
+                    MainGame.setState(MainGame.STATE_MENUSELECT);
                 }
                 if (Common.Contains(defaultTouch, gesture.Position))
                 {

@@ -139,7 +139,7 @@ namespace RalveBex.Framework.UI
                 if (Common.Contains(backTouch, gesture.Position))
                 {
                     SoundManager.PlaySound("sound.tap");
-                    MainGame.setState(3);
+                    MainGame.setState(MainGame.STATE_MENUSELECT);
                 }
                 else if (Common.Contains(forwardTouch, gesture.Position))
                 {
