@@ -291,7 +291,7 @@ namespace RalveBex
             
 			if (gesture.Handled) return;
             
-			if (gesture.Type == 1)
+			if (gesture.Type == GestureType.Tap)
 			{
                 if (showingWarningDlg)
                 {

@@ -381,7 +381,7 @@ namespace RalveBex
 			}
 			gesture.UpdateGesture(dt, touches);
 			if (gesture.Handled) return;
-			if (gesture.Type == 1)
+			if (gesture.Type == GestureType.Tap)
 			{
 				if (Common.Contains(backTouch, gesture.Position))
 				{

@@ -146,7 +146,7 @@ namespace RalveBex.Framework.UI
             if (gesture.Handled)
                 return;
 
-            if (gesture.Type == 1)
+            if (gesture.Type == PenguinPanic.GestureType.Tap)
             {
                 if (isCredits) {
                     SoundManager.PlaySound("sound.tap");

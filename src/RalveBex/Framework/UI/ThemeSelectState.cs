@@ -304,7 +304,7 @@ namespace RalveBex.Framework.UI
             if (gesture.Handled) {
                 return;
             }
-            if (gesture.Type == 1)
+            if (gesture.Type == PenguinPanic.GestureType.Tap)
             {
                 //Back button
                 bool loading = false;
