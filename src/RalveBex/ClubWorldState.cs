@@ -308,8 +308,8 @@ namespace RalveBex
                     if (DmPlayer.instance.getPack(0).is100Percent())
                     {
                         SoundManager.PlaySound("sound.tap");
-                        MainGame.setLevelView(0, 7);
-                        MainGame.setThemeResourceId(0);
+                        MainGame.setLevelView(0, ResourceManager.THEME_DEFAULT);
+                        MainGame.setThemeResourceId(Common.THEMEID_DEFAULT);
                     }
                     else
                     {
@@ -321,8 +321,8 @@ namespace RalveBex
                     if (DmPlayer.instance.getPack(1).is100Percent())
                     {
                         SoundManager.PlaySound("sound.tap");
-                        MainGame.setLevelView(1, 9);
-                        MainGame.setThemeResourceId(1);
+                        MainGame.setLevelView(1, ResourceManager.THEME_CIRCUS);
+                        MainGame.setThemeResourceId(Common.THEMEID_CIRCUS);
                     }
                     else
                     {

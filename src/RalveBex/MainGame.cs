@@ -65,10 +65,10 @@ namespace RalveBex
                 if (unload_intro)
                 {
                     //unload the intro resources
-                    if (ResourceManager.isAllTexturesLoaded(1)) // since several pixelslide levels are using the gold panel resources, the intro coud be currently used. Therefore we check if it has been unloaded
+                    if (ResourceManager.isAllTexturesLoaded(ResourceManager.LOAD_INTRO)) // since several pixelslide levels are using the gold panel resources, the intro coud be currently used. Therefore we check if it has been unloaded
                     {
-                        ResourceManager.unloadGameResources(1);
-                        ResourceManager.unloadGameSongs(1);
+                        ResourceManager.unloadGameResources(ResourceManager.LOAD_INTRO);
+                        ResourceManager.unloadGameSongs(ResourceManager.LOAD_INTRO);
                     }
                 }
                 ps = false;
@@ -86,7 +86,7 @@ namespace RalveBex
                 }
                 if (state == STATE_LVLSELECT)
                 {
-                    if (!ResourceManager.isAllTexturesLoaded(2))
+                    if (!ResourceManager.isAllTexturesLoaded(ResourceManager.LOAD_MENUS))
                     {
                         Director.Instance.ReplaceScene(new MenuLoadingState());
                     }
@@ -106,7 +106,7 @@ namespace RalveBex
                     }
                     else
                     {
-                        if (!ResourceManager.isAllTexturesLoaded(2))
+                        if (!ResourceManager.isAllTexturesLoaded(ResourceManager.LOAD_MENUS))
                         {
                             Director.Instance.ReplaceScene(new MenuLoadingState());
 
@@ -139,7 +139,7 @@ namespace RalveBex
                 }
                 if ( state == STATE_EXTRAS)
                 {
-                    if (!ResourceManager.isAllTexturesLoaded(2))
+                    if (!ResourceManager.isAllTexturesLoaded(ResourceManager.LOAD_MENUS))
                     {
                         Director.Instance.ReplaceScene(new MenuLoadingState());
                     }
@@ -151,14 +151,14 @@ namespace RalveBex
                 }
                 if (state == STATE_CLEARED)
                 {
-                    ResourceManager.unloadGameResources(3); //clean up before we leave
+                    ResourceManager.unloadGameResources(ResourceManager.LOAD_GAME); //clean up before we leave
                     //replace the scene
                     Director.Instance.ReplaceScene(new ClearScreen(nodeId));
                 }
                 if (state == STATE_MOVIE)
                 {
-                    ResourceManager.loadGameResources(1);
-                    ResourceManager.loadSongResources(1);
+                    ResourceManager.loadGameResources(ResourceManager.LOAD_INTRO);
+                    ResourceManager.loadSongResources(ResourceManager.LOAD_INTRO);
                     unload_intro = true;
                     //replace the scene
                    Director.Instance.ReplaceScene(new IntroScreen(packId));
@@ -189,7 +189,7 @@ namespace RalveBex
 
             if (startLvl >= 0)
             { //we need to start a game specified by the levels pack nodeId and level number....
-                if (!ResourceManager.isAllTexturesLoaded(3))
+                if (!ResourceManager.isAllTexturesLoaded(ResourceManager.LOAD_GAME))
                 {//need to load game 
                     Director.Instance.ReplaceScene(new PuzzleLoadingState(startLvl));
                 }
@@ -247,10 +247,10 @@ namespace RalveBex
             switch (theme)
             {
                 case (int)THEMETYPE.DEFAULT:
-                    themeResourceId = 7;
+                    themeResourceId = ResourceManager.THEME_DEFAULT;
                     break;
                 case (int)THEMETYPE.CAT:
-                    themeResourceId = 9;
+                    themeResourceId = ResourceManager.THEME_CIRCUS;
                     break;
 
             }

@@ -317,24 +317,24 @@ namespace RalveBex.Framework.UI
                 }
                 if (Common.Contains(defaultTouch, gesture.Position))
                 {
-                    resourceId = 6;
-                    commonId = 0;
+                    resourceId = ResourceManager.MENUS_DEFAULT;
+                    commonId = Common.THEMEID_DEFAULT;
                     loading = true;
                     MainGame.NullifyTutorial = true;
                     MainGame.setThemeResourceId(commonId);
                 }
                 if (Common.Contains(circusTouch, gesture.Position))
                 {
-                    resourceId = 8;
-                    commonId = 1;
+                    resourceId = ResourceManager.MENUS_CIRCUS;
+                    commonId = Common.THEMEID_CIRCUS;
                     loading = true;
                     MainGame.NullifyTutorial = true;
                     MainGame.setThemeResourceId(commonId);
                 }
                 if (Common.Contains(clubTouch, gesture.Position))
                 {
-                    resourceId = 10;
-                    commonId = 2;
+                    resourceId = ResourceManager.MENUS_100CLUB;
+                    commonId = Common.THEMEID_100CLUB;
                     MainGame.NullifyTutorial = true;
                     loading = true;
                 }
@@ -360,13 +360,13 @@ namespace RalveBex.Framework.UI
         {
 
             //Load Resources
-            ResourceManager.unloadGameResources(5);
+            ResourceManager.unloadGameResources(ResourceManager.MENUS);
             ResourceManager.loadGameResources(resourceId);
             MainGame.setWorldResourceId(resourceId);
 
             ResourceManager.loadAndReplaceMenuMusic(commonId);
 
-            if (commonId != 1)
+            if (commonId != Common.THEMEID_CIRCUS)
             {
                 SoundManager.StopLoopedMusic();
             }
