@@ -32,7 +32,7 @@ namespace RalveBex.Framework.UI
         PenguinPanic.Gesture gesture = new PenguinPanic.Gesture();
 
         int resourceId = -1;
-        int commonId = -1;
+        int themeId = -1;
 
         private const float STAT_FADE_START = 2f;
         private const float STAT_FADE_SWAP = 3f;
@@ -264,7 +264,6 @@ namespace RalveBex.Framework.UI
                 loadWorld();
             }
 
-			bool found = false;
 			for (int i = 0; i < buttons.Count; i++) 
 			{
 				if(buttons[i].X < centerPos.X)
@@ -318,23 +317,23 @@ namespace RalveBex.Framework.UI
                 if (Common.Contains(defaultTouch, gesture.Position))
                 {
                     resourceId = ResourceManager.MENUS_DEFAULT;
-                    commonId = Common.THEMEID_DEFAULT;
+                    themeId = Common.THEMEID_DEFAULT;
                     loading = true;
                     MainGame.NullifyTutorial = true;
-                    MainGame.setThemeResourceId(commonId);
+                    MainGame.setThemeResourceId(themeId);
                 }
                 if (Common.Contains(circusTouch, gesture.Position))
                 {
                     resourceId = ResourceManager.MENUS_CIRCUS;
-                    commonId = Common.THEMEID_CIRCUS;
+                    themeId = Common.THEMEID_CIRCUS;
                     loading = true;
                     MainGame.NullifyTutorial = true;
-                    MainGame.setThemeResourceId(commonId);
+                    MainGame.setThemeResourceId(themeId);
                 }
                 if (Common.Contains(clubTouch, gesture.Position))
                 {
                     resourceId = ResourceManager.MENUS_100CLUB;
-                    commonId = Common.THEMEID_100CLUB;
+                    themeId = Common.THEMEID_100CLUB;
                     MainGame.NullifyTutorial = true;
                     loading = true;
                 }
@@ -364,9 +363,9 @@ namespace RalveBex.Framework.UI
             ResourceManager.loadGameResources(resourceId);
             MainGame.setWorldResourceId(resourceId);
 
-            ResourceManager.loadAndReplaceMenuMusic(commonId);
+            ResourceManager.loadAndReplaceMenuMusic(themeId);
 
-            if (commonId != Common.THEMEID_CIRCUS)
+            if (themeId != Common.THEMEID_CIRCUS)
             {
                 SoundManager.StopLoopedMusic();
             }
@@ -374,7 +373,7 @@ namespace RalveBex.Framework.UI
             SoundManager.PlaySound("sound.tap");
 
             MainGame.NullifyTheme = true;
-            MainGame.setWorldState(commonId);
+            MainGame.setWorldState(themeId);
         }
 	}
 }
