@@ -57,10 +57,10 @@ namespace RalveBex
 
 		private void init()
 		{
-			RawLevel[] worlds = LevelGenerator.getLevels();
+			RawLevel[] rawLevels = LevelGenerator.getLevels();
 			int xPos = 100;
 			int yPos = 400;
-			foreach (RawLevel rawLevel in worlds)
+			foreach (RawLevel rawLevel in rawLevels)
 			{
 				if (rawLevel.setNum == world)
 				{
