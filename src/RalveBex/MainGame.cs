@@ -98,9 +98,9 @@ namespace RalveBex
                 }
                 if (state == STATE_WORLDSELECT)
                 {
-                    String wonIntro = DmPlayer.instance.getPack(packId).getAttr(IntroScreen.KEY_PLAYED_INTRO);
+                    String playedIntro = DmPlayer.instance.getPack(packId).getAttr(IntroScreen.KEY_PLAYED_INTRO);
 
-                    if (packId != 2 && (wonIntro == null || !Boolean.Parse(wonIntro)))
+                    if (packId != 2 && (playedIntro == null || !Boolean.Parse(playedIntro)))
                     {
                         state = STATE_MOVIE;
                     }
