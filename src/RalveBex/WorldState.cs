@@ -220,13 +220,13 @@ namespace RalveBex
 				AddChild(glowTapSprite);
 			}
 			
-			TextSprite nameSprite = new TextSprite(RalveBex.Game.DataModel.DmPlayer.instance.getPack(MainGame.getCurPack()).PercentComplete.ToString() + "% -", 100, 50);
-			nameSprite.X = 150;
-			nameSprite.Y = 50;
-			nameSprite.Color = new Vector4(0, 0, 0, 1);
-			nameSprite.FontSize = 50;
+			TextSprite percentSprite = new TextSprite(RalveBex.Game.DataModel.DmPlayer.instance.getPack(MainGame.getCurPack()).PercentComplete.ToString() + "% -", 100, 50);
+			percentSprite.X = 150;
+			percentSprite.Y = 50;
+			percentSprite.Color = new Vector4(0, 0, 0, 1);
+			percentSprite.FontSize = 50;
 			
-			AddChild(nameSprite);
+			AddChild(percentSprite);
 			
 			stat1 = new TextSprite("Puzzles Unlocked: " + RalveBex.Game.DataModel.DmPlayer.instance.getPack(MainGame.getCurPack()).LevelUnlockedCount + "/" + RalveBex.Game.DataModel.DmPlayer.instance.getPack(MainGame.getCurPack()).LevelCount, 700, 50);
 			stat1.X = 260;
