@@ -291,7 +291,7 @@ namespace RalveBex
             
 			if (gesture.Handled) return;
             
-			if (gesture.Type == 1)
+			if (gesture.Type == GestureType.Tap)
 			{
                 if (showingWarningDlg)
                 {
@@ -302,14 +302,14 @@ namespace RalveBex
                     SoundManager.PlaySound("sound.tap");
                     SoundManager.PlayMusic("music.menu", true);
                     
-					MainGame.setState(11);
+					MainGame.setState(MainGame.STATE_THEMESELECT);
                 }
                 else if (DmPlayer.instance.getPack(MainGame.getCurPack()).getNodeCount() > 0 && Common.Contains(worldTouch[0], gesture.Position)) 		{
                     if (DmPlayer.instance.getPack(0).is100Percent())
                     {
                         SoundManager.PlaySound("sound.tap");
-                        MainGame.setLevelView(0, 7);
-                        MainGame.setThemeResourceId(0);
+                        MainGame.setLevelView(0, ResourceManager.THEME_DEFAULT);
+                        MainGame.setThemeResourceId(Common.THEMEID_DEFAULT);
                     }
                     else
                     {
@@ -321,8 +321,8 @@ namespace RalveBex
                     if (DmPlayer.instance.getPack(1).is100Percent())
                     {
                         SoundManager.PlaySound("sound.tap");
-                        MainGame.setLevelView(1, 9);
-                        MainGame.setThemeResourceId(1);
+                        MainGame.setLevelView(1, ResourceManager.THEME_CIRCUS);
+                        MainGame.setThemeResourceId(Common.THEMEID_CIRCUS);
                     }
                     else
                     {

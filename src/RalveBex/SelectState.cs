@@ -49,18 +49,18 @@ namespace RalveBex
 			backButton.X = Game.Common.HUD_BOT_ICE.X - 10;
 			backButton.Y = Game.Common.HUD_BOT_ICE.Y + 100;
 			AddChild(backButton);
-			backTouch = new Rectangle(backButton.X - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width / 2,
-										backButton.Y - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height / 2,
-														((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width,
-														((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height);
+			backTouch = new Rectangle(backButton.X - ResourceManager.getTexture("Buttons.Back").Width / 2,
+										backButton.Y - ResourceManager.getTexture("Buttons.Back").Height / 2,
+														ResourceManager.getTexture("Buttons.Back").Width,
+														ResourceManager.getTexture("Buttons.Back").Height);
 		}
 
 		private void init()
 		{
-			RawLevel[] worlds = LevelGenerator.getLevels();
+			RawLevel[] rawLevels = LevelGenerator.getLevels();
 			int xPos = 100;
 			int yPos = 400;
-			foreach (RawLevel rawLevel in worlds)
+			foreach (RawLevel rawLevel in rawLevels)
 			{
 				if (rawLevel.setNum == world)
 				{
@@ -119,7 +119,7 @@ namespace RalveBex
 			if (gesture.Type == GestureType.Tap && Game.Common.Contains(backTouch, gesture.Position))
 			{
 				SoundManager.PlaySound("sound.tap");
-				MainGame.setState(5);
+				MainGame.setState(MainGame.STATE_WORLDSELECT);
 				gesture.Handled = true;
 			}
 			else

@@ -59,8 +59,8 @@ namespace RalveBex
 			bganim.addNodeOverBG(this, AppMain.Height / 2);
 			
 			buttonOrigin = new Vector2(
-				(float)(((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width / 2),
-				(float)(((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height / 2)
+				ResourceManager.getTexture("Buttons.Back").Width / 2,
+				ResourceManager.getTexture("Buttons.Back").Height / 2
 			);
 			
 			backPos = new Vector2(
@@ -85,28 +85,28 @@ namespace RalveBex
 			);
 			extrasPos = new Vector2(
 				AppMain.Width / 2
-				- ((PixelBuffer)ResourceManager.getTexture("Dialog.Papa")).Width / 2
+				- ResourceManager.getTexture("Dialog.Papa").Width / 2
 				+ 220,
 				AppMain.Height / 2
 				- 120
 			);
 			backTouch = new Rectangle(
-				(int)(backPos.X - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width / 2),
-				(int)(backPos.Y - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height / 2),
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width,
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height
+				(int)(backPos.X - ResourceManager.getTexture("Buttons.Back").Width / 2),
+				(int)(backPos.Y - ResourceManager.getTexture("Buttons.Back").Height / 2),
+				ResourceManager.getTexture("Buttons.Back").Width,
+				ResourceManager.getTexture("Buttons.Back").Height
 			);
 			movieTouch = new Rectangle(
-				(int)(moviePos.X - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width / 2),
-				(int)(moviePos.Y - ((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height / 2),
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Width,
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Back")).Height
+				(int)(moviePos.X - ResourceManager.getTexture("Buttons.Back").Width / 2),
+				(int)(moviePos.Y - ResourceManager.getTexture("Buttons.Back").Height / 2),
+				ResourceManager.getTexture("Buttons.Back").Width,
+				ResourceManager.getTexture("Buttons.Back").Height
 			);
 			extrasTouch = new Rectangle(
 				(int)extrasPos.X,
 				(int)extrasPos.Y,
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Extras")).Width,
-				((PixelBuffer)ResourceManager.getTexture("Buttons.Extras")).Height
+				ResourceManager.getTexture("Buttons.Extras").Width,
+				ResourceManager.getTexture("Buttons.Extras").Height
 			);
 			
 			buttonBack = new Sprite("Buttons.Back");
@@ -167,10 +167,10 @@ namespace RalveBex
 			
 			for (int i = 0; i < RalveBex.Game.DataModel.DmPlayer.instance.getPack(MainGame.getCurPack()).getNodeCount(); ++i)
 			{
-				worldTouch[i] = new Rectangle ( worldPos[i].X - (float)((PixelBuffer)ResourceManager.getTexture("Node.Available")).Width,
-				                      			worldPos[i].Y - (float)((PixelBuffer)ResourceManager.getTexture("Node.Available")).Height,
-				                      			((PixelBuffer)ResourceManager.getTexture("Node.Available")).Width * 2,
-				                      			((PixelBuffer)ResourceManager.getTexture("Node.Available")).Height * 2);
+				worldTouch[i] = new Rectangle ( worldPos[i].X - ResourceManager.getTexture("Node.Available").Width,
+				                      			worldPos[i].Y - ResourceManager.getTexture("Node.Available").Height,
+				                      			ResourceManager.getTexture("Node.Available").Width * 2,
+				                      			ResourceManager.getTexture("Node.Available").Height * 2);
 				
 				glowSprite[i] = new Sprite("Node.Glow");
 				glowSprite[i].CenterSprite();
@@ -220,13 +220,13 @@ namespace RalveBex
 				AddChild(glowTapSprite);
 			}
 			
-			TextSprite nameSprite = new TextSprite(RalveBex.Game.DataModel.DmPlayer.instance.getPack(MainGame.getCurPack()).PercentComplete.ToString() + "% -", 100, 50);
-			nameSprite.X = 150;
-			nameSprite.Y = 50;
-			nameSprite.Color = new Vector4(0, 0, 0, 1);
-			nameSprite.FontSize = 50;
+			TextSprite percentSprite = new TextSprite(RalveBex.Game.DataModel.DmPlayer.instance.getPack(MainGame.getCurPack()).PercentComplete.ToString() + "% -", 100, 50);
+			percentSprite.X = 150;
+			percentSprite.Y = 50;
+			percentSprite.Color = new Vector4(0, 0, 0, 1);
+			percentSprite.FontSize = 50;
 			
-			AddChild(nameSprite);
+			AddChild(percentSprite);
 			
 			stat1 = new TextSprite("Puzzles Unlocked: " + RalveBex.Game.DataModel.DmPlayer.instance.getPack(MainGame.getCurPack()).LevelUnlockedCount + "/" + RalveBex.Game.DataModel.DmPlayer.instance.getPack(MainGame.getCurPack()).LevelCount, 700, 50);
 			stat1.X = 260;
@@ -381,7 +381,7 @@ namespace RalveBex
 			}
 			gesture.UpdateGesture(dt, touches);
 			if (gesture.Handled) return;
-			if (gesture.Type == 1)
+			if (gesture.Type == GestureType.Tap)
 			{
 				if (Common.Contains(backTouch, gesture.Position))
 				{
@@ -391,7 +391,7 @@ namespace RalveBex
 					{
 						SoundManager.PlayMusic("music.menu", true);
 					}
-					MainGame.setState(11);
+					MainGame.setState(MainGame.STATE_THEMESELECT);
 				}
 				else if (Common.Contains(movieTouch, gesture.Position))
 				{

@@ -76,24 +76,24 @@ namespace RalveBex.Framework.UI
             extrasPos = new Vector2(20, 10);
 
             puzzleTouch = new Rectangle((int)puzzlePos.X, (int)puzzlePos.Y,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Puzzle")).Width,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Puzzle")).Height);
+                ResourceManager.getTexture("Buttons.Puzzle").Width,
+                ResourceManager.getTexture("Buttons.Puzzle").Height);
 
             tutorialsTouch = new Rectangle((int)tutorialsPos.X, (int)tutorialsPos.Y,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Tutorials")).Width,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Tutorials")).Height);
+                ResourceManager.getTexture("Buttons.Tutorials").Width,
+                ResourceManager.getTexture("Buttons.Tutorials").Height);
 
             optionsTouch = new Rectangle((int)optionsPos.X, (int)optionsPos.Y,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Options")).Width,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Options")).Height);
+                ResourceManager.getTexture("Buttons.Options").Width,
+                ResourceManager.getTexture("Buttons.Options").Height);
 
             extrasTouch = new Rectangle((int)extrasPos.X, (int)extrasPos.Y,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Extras")).Width,
-                ((Texture2D)ResourceManager.getTexture("Buttons.Extras")).Height);
+                ResourceManager.getTexture("Buttons.Extras").Width,
+                ResourceManager.getTexture("Buttons.Extras").Height);
 
             creditsTouch = new Rectangle((int)(extrasPos.X + extrasTouch.Width + 20), (int)extrasPos.Y,
-                ((Texture2D)ResourceManager.getTexture("UI.Buttons.Info")).Width,
-                ((Texture2D)ResourceManager.getTexture("UI.Buttons.Info")).Height); ;
+                ResourceManager.getTexture("UI.Buttons.Info").Width,
+                ResourceManager.getTexture("UI.Buttons.Info").Height);
 
             buttonPlay = new PenguinPanic.Sprite("Buttons.Puzzle");
             buttonPlay.X = puzzlePos.X;
@@ -146,7 +146,7 @@ namespace RalveBex.Framework.UI
             if (gesture.Handled)
                 return;
 
-            if (gesture.Type == 1)
+            if (gesture.Type == PenguinPanic.GestureType.Tap)
             {
                 if (isCredits) {
                     SoundManager.PlaySound("sound.tap");
@@ -163,26 +163,26 @@ namespace RalveBex.Framework.UI
                     {
                         SoundManager.PlaySound("sound.tap");
                         PenguinPanic.BGAnimCircus.Instance.removeFromNode();
-                        MainGame.setState(11);
+                        MainGame.setState(MainGame.STATE_THEMESELECT);
                     }
                     else if (Common.Contains(tutorialsTouch, gesture.Position))
                     {
                         SoundManager.PlaySound("sound.tap");
                         PenguinPanic.BGAnimCircus.Instance.removeFromNode();
-                        MainGame.setState(12);
+                        MainGame.setState(MainGame.STATE_TUTORIALS);
                     }
                     else if (Common.Contains(extrasTouch, gesture.Position))
                     {
                         SoundManager.PlaySound("sound.tap");
                         PenguinPanic.BGAnimCircus.Instance.removeFromNode();
-                        MainGame.setState(10);
+                        MainGame.setState(MainGame.STATE_EXTRAS);
                         
                     }
                     else if (Common.Contains(optionsTouch, gesture.Position))
                     {
                         SoundManager.PlaySound("sound.tap");
                         PenguinPanic.BGAnimCircus.Instance.removeFromNode();
-                        MainGame.setState(6);
+                        MainGame.setState(MainGame.STATE_OPTIONS);
                     }
                     else if (Common.Contains(creditsTouch, gesture.Position))
                     {

@@ -32,7 +32,7 @@ namespace RalveBex.Framework.UI
         PenguinPanic.Gesture gesture = new PenguinPanic.Gesture();
 
         int resourceId = -1;
-        int commonId = -1;
+        int themeId = -1;
 
         private const float STAT_FADE_START = 2f;
         private const float STAT_FADE_SWAP = 3f;
@@ -264,7 +264,6 @@ namespace RalveBex.Framework.UI
                 loadWorld();
             }
 
-			bool found = false;
 			for (int i = 0; i < buttons.Count; i++) 
 			{
 				if(buttons[i].X < centerPos.X)
@@ -304,7 +303,7 @@ namespace RalveBex.Framework.UI
             if (gesture.Handled) {
                 return;
             }
-            if (gesture.Type == 1)
+            if (gesture.Type == PenguinPanic.GestureType.Tap)
             {
                 //Back button
                 bool loading = false;
@@ -313,28 +312,28 @@ namespace RalveBex.Framework.UI
                 {
                     SoundManager.PlaySound("sound.tap");
                     MainGame.NullifyTheme = true;
-                    MainGame.setState(3);
+                    MainGame.setState(MainGame.STATE_MENUSELECT);
                 }
                 if (Common.Contains(defaultTouch, gesture.Position))
                 {
-                    resourceId = 6;
-                    commonId = 0;
+                    resourceId = ResourceManager.MENUS_DEFAULT;
+                    themeId = Common.THEMEID_DEFAULT;
                     loading = true;
                     MainGame.NullifyTutorial = true;
-                    MainGame.setThemeResourceId(commonId);
+                    MainGame.setThemeResourceId(themeId);
                 }
                 if (Common.Contains(circusTouch, gesture.Position))
                 {
-                    resourceId = 8;
-                    commonId = 1;
+                    resourceId = ResourceManager.MENUS_CIRCUS;
+                    themeId = Common.THEMEID_CIRCUS;
                     loading = true;
                     MainGame.NullifyTutorial = true;
-                    MainGame.setThemeResourceId(commonId);
+                    MainGame.setThemeResourceId(themeId);
                 }
                 if (Common.Contains(clubTouch, gesture.Position))
                 {
-                    resourceId = 10;
-                    commonId = 2;
+                    resourceId = ResourceManager.MENUS_100CLUB;
+                    themeId = Common.THEMEID_100CLUB;
                     MainGame.NullifyTutorial = true;
                     loading = true;
                 }
@@ -360,13 +359,13 @@ namespace RalveBex.Framework.UI
         {
 
             //Load Resources
-            ResourceManager.unloadGameResources(5);
+            ResourceManager.unloadGameResources(ResourceManager.MENUS);
             ResourceManager.loadGameResources(resourceId);
             MainGame.setWorldResourceId(resourceId);
 
-            ResourceManager.loadAndReplaceMenuMusic(commonId);
+            ResourceManager.loadAndReplaceMenuMusic(themeId);
 
-            if (commonId != 1)
+            if (themeId != Common.THEMEID_CIRCUS)
             {
                 SoundManager.StopLoopedMusic();
             }
@@ -374,7 +373,7 @@ namespace RalveBex.Framework.UI
             SoundManager.PlaySound("sound.tap");
 
             MainGame.NullifyTheme = true;
-            MainGame.setWorldState(commonId);
+            MainGame.setWorldState(themeId);
         }
 	}
 }
