@@ -118,7 +118,7 @@ namespace RalveBex
 			if (gesture.Handled)
 				return;
 
-			if (gesture.Type == GestureType.Tap)
+			if (gesture.Type == Gesture.Tap)
 			{
 				if (showResetConfirm)
 				{

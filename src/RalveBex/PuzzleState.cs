@@ -481,7 +481,7 @@ namespace RalveBex
 
             if(tut != null){
                 tut.NotifyInput(this,gesture);
-                if(gesture.Type == GestureType.Pressed){
+                if(gesture.Type == Gesture.Tap){
                     if(Common.Contains(menuTouchPos,gesture.Position)){
                         if(setupPhase){
                             tut.unloadAll(popupNode);
@@ -514,7 +514,7 @@ namespace RalveBex
             } else if(asp != null){
                 processArrowSelectInput(gesture);
             } else {
-                if(gesture.Type == GestureType.Drag){
+                if(gesture.Type == Gesture.Drag){
                     this.delPhase = false;
                     toogleDeleteMode(delPhase);
 
@@ -567,7 +567,7 @@ namespace RalveBex
                         }
                     }
                 }
-                if(gesture.Type == GestureType.DragEnd){
+                if(gesture.Type == Gesture.DragComplete){
                     this.delPhase = false;
                     toogleDeleteMode(delPhase);
 
@@ -616,7 +616,7 @@ namespace RalveBex
                         }
                     }
                 }
-                if(gesture.Type == GestureType.Pressed){
+                if(gesture.Type == Gesture.Tap){
                     if(!failed && completeState == 1){
                         bool hitArrow = false;
                         bool hitTouchSpace = false;

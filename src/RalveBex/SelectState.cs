@@ -116,7 +116,7 @@ namespace RalveBex
 			if (gesture.Handled)
 				return;
 
-			if (gesture.Type == GestureType.Tap && Game.Common.Contains(backTouch, gesture.Position))
+			if (gesture.Type == Gesture.Tap && Game.Common.Contains(backTouch, gesture.Position))
 			{
 				SoundManager.PlaySound("sound.tap");
 				MainGame.setState(5);
@@ -126,7 +126,7 @@ namespace RalveBex
 			{
 				foreach (UiLevel lvl in levels)
 				{
-					if (gesture.Type == GestureType.Tap)
+					if (gesture.Type == Gesture.Tap)
 					{
 						if (Game.Common.Contains(lvl.getTouchBounds(), gesture.Position))
 						{

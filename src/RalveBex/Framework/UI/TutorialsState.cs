@@ -134,7 +134,7 @@ namespace RalveBex.Framework.UI
             if (gesture.Handled)
                 return;
 
-            if (gesture.Type == PenguinPanic.GestureType.Tap)
+            if (gesture.Type == PenguinPanic.Gesture.Tap)
             {
                 if (Common.Contains(backTouch, gesture.Position))
                 {

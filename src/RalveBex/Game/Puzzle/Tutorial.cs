@@ -166,7 +166,7 @@ namespace RalveBex.Game.Puzzle
             bool pagesUpdated = false;
 
             //if a drag occurs
-            if (gesture.Type == GestureType.Drag)
+            if (gesture.Type == Gesture.Drag)
             {
                 if (getTutorialType(curPage) == TUT_ARROW_2)
                 {
@@ -198,7 +198,7 @@ namespace RalveBex.Game.Puzzle
 
             //if a tap occurs
             //does not include any dragging
-            if (gesture.Type == GestureType.Tap)
+            if (gesture.Type == Gesture.Tap)
             {
                 if (getTutorialType(curPage) == TUT_TAP)
                 {
