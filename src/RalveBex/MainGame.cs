@@ -246,10 +246,10 @@ namespace RalveBex
         {
             switch (theme)
             {
-                case (int)THEMETYPE.DEFAULT:
+                case Common.THEMEID_DEFAULT:
                     themeResourceId = 7;
                     break;
-                case (int)THEMETYPE.CAT:
+                case Common.THEMEID_CIRCUS:
                     themeResourceId = 9;
                     break;
 

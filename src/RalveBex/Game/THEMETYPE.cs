@@ -1,8 +1,0 @@
-namespace RalveBex.Game
-{
-    public enum THEMETYPE
-    {
-        DEFAULT = Common.THEMEID_DEFAULT,
-        CAT = Common.THEMEID_CIRCUS
-    }
-}
