@@ -18,9 +18,9 @@ namespace RalveBex.Game.Puzzle.Levels
 		public static bool themeSupportsReflection(int theme)
 		{
 			switch(theme) {
-	    	case ThemeState.THEME_PENGUIN_IGLOO_RESID:
+	    	case Framework.ResourceManager.THEME_DEFAULT:
 				return true;
-			case ThemeState.THEME_CIRCUS_RESID:
+			case Framework.ResourceManager.THEME_CIRCUS:
 				return false;
 			}
 			return true;
@@ -29,9 +29,9 @@ namespace RalveBex.Game.Puzzle.Levels
 		public static bool themeSupportsShadow(int theme)
 		{
 			switch(theme) {
-			case ThemeState.THEME_PENGUIN_IGLOO_RESID:
+			case Framework.ResourceManager.THEME_DEFAULT:
 				return false;
-			case ThemeState.THEME_CIRCUS_RESID:
+			case Framework.ResourceManager.THEME_CIRCUS:
 				return true;
 			}
 			return false;
@@ -206,7 +206,7 @@ namespace RalveBex.Game.Puzzle.Levels
 					t.setObj(new Rock(t));
 					break;
 				case TileObj.ICECUBE:
-					if (MainGame.getThemeResourceId() == ThemeState.THEME_CIRCUS_RESID) {
+					if (MainGame.getThemeResourceId() == Framework.ResourceManager.THEME_CIRCUS) {
 						t.setObj(new BallSpawner(t));
 					} else {
 						t.setObj(new IceSpawner(t));
