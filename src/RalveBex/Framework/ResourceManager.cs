@@ -20,13 +20,6 @@ namespace RalveBex.Framework
         public const int THEME_CIRCUS = 9;
         public const int MENUS_100CLUB = 10;
 
-        public enum Id
-        {
-            GameAssetsSmall = LOAD_MENUS,
-            GameAssetsLarge = LOAD_GAME,
-            LoadingScreenPuzzle = MENUS
-        }
-
         //loadscreen
         private static string[] loadTexRefs = new string[]{
 							"Load.Puzzle.BG",

@@ -70,9 +70,9 @@ namespace RalveBex.Framework.UI
                 SoundManager.DisposeAll();
                 ResourceManager.destroyObjects();
 
-                if (ResourceManager.isAllTexturesLoaded(( int ) ResourceManager.Id.GameAssetsLarge))
+                if (ResourceManager.isAllTexturesLoaded(ResourceManager.LOAD_GAME))
                 {
-                    ResourceManager.unloadGameResources((int) ResourceManager.Id.GameAssetsLarge);
+                    ResourceManager.unloadGameResources(ResourceManager.LOAD_GAME);
                 }
 
                 if (ResourceManager.isAllTexturesLoaded( MainGame.getThemeResourceId() ))
@@ -80,31 +80,31 @@ namespace RalveBex.Framework.UI
                     ResourceManager.unloadGameResources( MainGame.getThemeResourceId() );
                 }
 
-                if (ResourceManager.isAllSongsLoaded(( int ) ResourceManager.Id.GameAssetsLarge))
+                if (ResourceManager.isAllSongsLoaded(ResourceManager.LOAD_GAME))
                 {
-                    ResourceManager.unloadGameSongs((int) ResourceManager.Id.GameAssetsLarge);
+                    ResourceManager.unloadGameSongs(ResourceManager.LOAD_GAME);
                 }
 
-                if (ResourceManager.isAllSoundsLoaded(( int ) ResourceManager.Id.GameAssetsLarge))
+                if (ResourceManager.isAllSoundsLoaded(ResourceManager.LOAD_GAME))
                 {
-                    ResourceManager.unloadGameSounds((int) ResourceManager.Id.GameAssetsLarge);
+                    ResourceManager.unloadGameSounds(ResourceManager.LOAD_GAME);
                 }
                 unloadTick=false;
             }
                         
-            if (!ResourceManager.isAllTexturesLoaded(( int ) ResourceManager.Id.GameAssetsSmall))
+            if (!ResourceManager.isAllTexturesLoaded(ResourceManager.LOAD_MENUS))
             {
-                ResourceManager.loadNextTexture((int) ResourceManager.Id.GameAssetsSmall);
+                ResourceManager.loadNextTexture(ResourceManager.LOAD_MENUS);
                 progressBarDest.Width = (int) ((PROGRESS_WIDTH / ResourceManager.getTotalItemsToLoad()) * (ResourceManager.getTexturesLoaded() + ResourceManager.getSoundsLoaded()));
             }
-            else if (!ResourceManager.isAllSongsLoaded(( int ) ResourceManager.Id.GameAssetsSmall))
+            else if (!ResourceManager.isAllSongsLoaded(ResourceManager.LOAD_MENUS))
             {
-                ResourceManager.loadNextSong((int) ResourceManager.Id.GameAssetsSmall);
+                ResourceManager.loadNextSong(ResourceManager.LOAD_MENUS);
                 progressBarDest.Width = (int) ((PROGRESS_WIDTH / ResourceManager.getTotalItemsToLoad()) * (ResourceManager.getTexturesLoaded() + ResourceManager.getSoundsLoaded()));
             }
-            else if (!ResourceManager.isAllSoundsLoaded(( int ) ResourceManager.Id.GameAssetsSmall))
+            else if (!ResourceManager.isAllSoundsLoaded(ResourceManager.LOAD_MENUS))
             {
-                ResourceManager.loadNextSfx((int) ResourceManager.Id.GameAssetsSmall);
+                ResourceManager.loadNextSfx(ResourceManager.LOAD_MENUS);
                 progressBarDest.Width = (int) ((PROGRESS_WIDTH / ResourceManager.getTotalItemsToLoad()) * (ResourceManager.getTexturesLoaded() + ResourceManager.getSoundsLoaded()));
             }
             else

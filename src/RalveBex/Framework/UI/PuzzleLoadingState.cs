@@ -57,40 +57,40 @@ namespace RalveBex.Framework.UI
                 SoundManager.DisposeAll();
                 
                 //only do these unloads if they are loaded.
-                if (ResourceManager.isAllTexturesLoaded(( int ) ResourceManager.Id.GameAssetsSmall))
+                if (ResourceManager.isAllTexturesLoaded(ResourceManager.LOAD_MENUS))
                 {
-                    ResourceManager.unloadGameResources((int) ResourceManager.Id.GameAssetsSmall);
-                    ResourceManager.unloadGameResources((int) ResourceManager.Id.LoadingScreenPuzzle);
+                    ResourceManager.unloadGameResources(ResourceManager.LOAD_MENUS);
+                    ResourceManager.unloadGameResources(ResourceManager.MENUS);
                 }
                 // unload menu Song before loading in the game song
-                if (ResourceManager.isAllSongsLoaded(( int ) ResourceManager.Id.GameAssetsSmall))
+                if (ResourceManager.isAllSongsLoaded(ResourceManager.LOAD_MENUS))
                 {
-                    ResourceManager.unloadGameSongs((int) ResourceManager.Id.GameAssetsSmall);
+                    ResourceManager.unloadGameSongs(ResourceManager.LOAD_MENUS);
                 }
 
-                if (ResourceManager.isAllSoundsLoaded(( int ) ResourceManager.Id.GameAssetsSmall))
+                if (ResourceManager.isAllSoundsLoaded(ResourceManager.LOAD_MENUS))
                 {
-                    ResourceManager.unloadGameSounds((int) ResourceManager.Id.GameAssetsSmall);
+                    ResourceManager.unloadGameSounds(ResourceManager.LOAD_MENUS);
                 }
 
                 unloadTick=false;
             }
 
-            if (!ResourceManager.isAllTexturesLoaded( ( int ) ResourceManager.Id.GameAssetsLarge ))//global game assets
+            if (!ResourceManager.isAllTexturesLoaded( ResourceManager.LOAD_GAME ))//global game assets
             {
-                ResourceManager.loadNextTexture((int) ResourceManager.Id.GameAssetsLarge);
+                ResourceManager.loadNextTexture(ResourceManager.LOAD_GAME);
             }
             else if (!ResourceManager.isAllTexturesLoaded( MainGame.getThemeResourceId() ))//theme assets
             {
                 ResourceManager.loadNextTexture( MainGame.getThemeResourceId() );                
             }
-            else if (!ResourceManager.isAllSongsLoaded( ( int ) ResourceManager.Id.GameAssetsLarge ))
+            else if (!ResourceManager.isAllSongsLoaded( ResourceManager.LOAD_GAME ))
             {
-                ResourceManager.loadNextSong((int) ResourceManager.Id.GameAssetsLarge);
+                ResourceManager.loadNextSong(ResourceManager.LOAD_GAME);
             }
-            else if (!ResourceManager.isAllSoundsLoaded( ( int ) ResourceManager.Id.GameAssetsLarge ))
+            else if (!ResourceManager.isAllSoundsLoaded( ResourceManager.LOAD_GAME ))
             {
-                ResourceManager.loadNextSfx((int) ResourceManager.Id.GameAssetsLarge);
+                ResourceManager.loadNextSfx(ResourceManager.LOAD_GAME);
             }
             else
             {
@@ -98,9 +98,9 @@ namespace RalveBex.Framework.UI
 
                 // load extras
                 if( SoundManager.HasExtraCompleteSounds() ) {
-                    ResourceManager.loadExtraSfx( ( int ) ResourceManager.Id.GameAssetsLarge, "jingle.worn.done", "Resources/Sound/Effects/extrawear" + PenguinPanic.DmExtra.Instance.getEnabledExtraId() + "complete" );
-                    ResourceManager.loadExtraSfx( ( int ) ResourceManager.Id.GameAssetsLarge, "jingle.worn.pass", "Resources/Sound/Effects/extrawear" + PenguinPanic.DmExtra.Instance.getEnabledExtraId() + "clear" );
-                    ResourceManager.loadExtraSfx( ( int ) ResourceManager.Id.GameAssetsLarge, "jingle.worn.fail", "Resources/Sound/Effects/extrawear" + PenguinPanic.DmExtra.Instance.getEnabledExtraId() + "fail" );
+                    ResourceManager.loadExtraSfx( ResourceManager.LOAD_GAME, "jingle.worn.done", "Resources/Sound/Effects/extrawear" + PenguinPanic.DmExtra.Instance.getEnabledExtraId() + "complete" );
+                    ResourceManager.loadExtraSfx( ResourceManager.LOAD_GAME, "jingle.worn.pass", "Resources/Sound/Effects/extrawear" + PenguinPanic.DmExtra.Instance.getEnabledExtraId() + "clear" );
+                    ResourceManager.loadExtraSfx( ResourceManager.LOAD_GAME, "jingle.worn.fail", "Resources/Sound/Effects/extrawear" + PenguinPanic.DmExtra.Instance.getEnabledExtraId() + "fail" );
                 }
 
                 DmPlayer playerModel = DmPlayer.instance;
