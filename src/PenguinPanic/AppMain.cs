@@ -21,8 +21,8 @@ namespace PenguinPanic
         public static void Main (string[] args)
         {
             Director.Initialize( 500, 400, null );
-            RalveBex.Framework.ResourceManager.loadGameResources(4);
-			RalveBex.Framework.ResourceManager.loadSfxResources(4);
+            RalveBex.Framework.ResourceManager.loadGameResources(ResourceManager.LOAD_LOAD);
+			RalveBex.Framework.ResourceManager.loadSfxResources(ResourceManager.LOAD_LOAD);
             Director.Instance.RunWithScene( new LoadingState(), false );
         }
     }

@@ -27,13 +27,13 @@ namespace RalveBex.Framework.UI
 
         public override void Update(float dt)
         {
-            if (!ResourceManager.isAllTexturesLoaded(2))
+            if (!ResourceManager.isAllTexturesLoaded(ResourceManager.LOAD_MENUS))
             {
-                ResourceManager.loadNextTexture(2);
+                ResourceManager.loadNextTexture(ResourceManager.LOAD_MENUS);
             }
-            else if (!ResourceManager.isAllSongsLoaded(2))
+            else if (!ResourceManager.isAllSongsLoaded(ResourceManager.LOAD_MENUS))
             {
-                ResourceManager.loadNextSong(2);
+                ResourceManager.loadNextSong(ResourceManager.LOAD_MENUS);
             }
             else
             {
