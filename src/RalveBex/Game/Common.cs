@@ -5,6 +5,7 @@ using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.HighLevel.GameEngine2D;
 
 using RalveBex.Framework;
+using RalveBex.Game.Puzzle.Objects.Arrows;
 
 namespace RalveBex.Game
 {
@@ -54,7 +55,7 @@ namespace RalveBex.Game
 		    float newY = GAME_DESIGNED_WIDTH * ratio;
 		    float scale = newY / GAME_DESIGNED_HEIGHT;
 			
-		    sc.Camera2D.SetViewFromWidthAndBottomLeft(960, new Vector2(0,0));
+		    sc.Camera2D.SetViewFromWidthAndBottomLeft(GAME_DESIGNED_WIDTH, new Vector2(0,0));
 		    sc.Scale = new Vector2( 1, scale );			
 		}
 		
@@ -101,15 +102,15 @@ namespace RalveBex.Game
         {
             switch (arrowNum)
             {
-                case 0 :
+                case Arrow.ARROW_BASIC:
                     return ResourceManager.getTexture("HUD.ArrowGrey.Basic");
-                case 1:
+                case Arrow.ARROW_ROTATE:
                     return ResourceManager.getTexture("HUD.ArrowGrey.Rotate");
-                case 2:
+                case Arrow.ARROW_FLIP:
                     return ResourceManager.getTexture("HUD.ArrowGrey.Flip");
-                case 3:
+                case Arrow.ARROW_MELT:
                     return ResourceManager.getTexture("HUD.ArrowGrey.Melt");
-                case 4 :
+                case Arrow.ARROW_TRAMPETTE:
                     return ResourceManager.getTexture("HUD.ArrowGrey.Trampette");
                 default:
                     return null;
