@@ -32,7 +32,7 @@ namespace PenguinPanic
                         }
                     }
                 }
-                return (int)(complete / (LevelCount*3) * 100);
+                return (int)(complete / (LevelCount*LEVEL_WIN) * 100);
             }
         }
         public bool is100Percent()
@@ -227,11 +227,11 @@ namespace PenguinPanic
                 {
                     if (j < 3)
                     {
-                        completionInfo[i][j] = 1;
+                        completionInfo[i][j] = LEVEL_UNLOCKED;
                     }
                     else
                     {
-                        completionInfo[i][j] = 0;
+                        completionInfo[i][j] = LEVEL_LOCKED;
                     }
                 }
             }
@@ -244,11 +244,11 @@ namespace PenguinPanic
                 {
                     if (j < 3)
                     {
-                        completionInfo[i][j] = 1;
+                        completionInfo[i][j] = LEVEL_UNLOCKED;
                     }
                     else
                     {
-                        completionInfo[i][j] = 1;
+                        completionInfo[i][j] = LEVEL_UNLOCKED;
                     }
                 }
             }
