@@ -598,14 +598,14 @@ namespace RalveBex.Framework
             Bgm tempWorldMusic = new Bgm("/Application/Resources/Sound/Music/PP-Title1.mp3");
             switch (themeId)
             {
-                case 0:
+                case Game.Common.THEMEID_DEFAULT:
                     tempWorldMusic.Dispose();
                     tempWorldMusic = new Bgm("/Application/Resources/Sound/Music/PP-Title.mp3");
                     break;
-                case 1:
+                case Game.Common.THEMEID_CIRCUS:
                     tempWorldMusic.Dispose();
                     return;
-                case 2:
+                case Game.Common.THEMEID_100CLUB:
                     tempWorldMusic.Dispose();
                     tempWorldMusic = new Bgm("/Application/Resources/Sound/Music/PP-Title2.mp3");
                     break;
@@ -624,9 +624,9 @@ namespace RalveBex.Framework
         {
             switch (themeId)
             {
-                case 0:
+                case Game.Common.THEMEID_DEFAULT:
 					return THEME_DEFAULT;
-				case 1:
+				case Game.Common.THEMEID_CIRCUS:
 					return THEME_CIRCUS;
 				default:
 					return THEME_DEFAULT;
@@ -637,11 +637,11 @@ namespace RalveBex.Framework
         {
             switch (themeId)
             {
-                case 0:
+                case Game.Common.THEMEID_DEFAULT:
                     return MENUS_DEFAULT;
-                case 1:
+                case Game.Common.THEMEID_CIRCUS:
                     return MENUS_CIRCUS;
-                case 2:
+                case Game.Common.THEMEID_100CLUB:
                     return MENUS_100CLUB;
                 default:
                     return MENUS_DEFAULT;
