@@ -291,7 +291,7 @@ namespace RalveBex
             
 			if (gesture.Handled) return;
             
-			if (gesture.Type == GestureType.Tap)
+			if (gesture.Type == Gesture.Tap)
 			{
                 if (showingWarningDlg)
                 {

@@ -246,10 +246,10 @@ namespace RalveBex
         {
             switch (theme)
             {
-                case (int)THEMETYPE.DEFAULT:
+                case Common.THEMEID_DEFAULT:
                     themeResourceId = ResourceManager.THEME_DEFAULT;
                     break;
-                case (int)THEMETYPE.CAT:
+                case Common.THEMEID_CIRCUS:
                     themeResourceId = ResourceManager.THEME_CIRCUS;
                     break;
 

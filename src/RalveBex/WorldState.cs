@@ -381,7 +381,7 @@ namespace RalveBex
 			}
 			gesture.UpdateGesture(dt, touches);
 			if (gesture.Handled) return;
-			if (gesture.Type == GestureType.Tap)
+			if (gesture.Type == Gesture.Tap)
 			{
 				if (Common.Contains(backTouch, gesture.Position))
 				{

@@ -20,13 +20,6 @@ namespace RalveBex.Framework
         public const int THEME_CIRCUS = 9;
         public const int MENUS_100CLUB = 10;
 
-        public enum Id
-        {
-            GameAssetsSmall = LOAD_MENUS,
-            GameAssetsLarge = LOAD_GAME,
-            LoadingScreenPuzzle = MENUS
-        }
-
         //loadscreen
         private static string[] loadTexRefs = new string[]{
 							"Load.Puzzle.BG",
@@ -605,14 +598,14 @@ namespace RalveBex.Framework
             Bgm tempWorldMusic = new Bgm("/Application/Resources/Sound/Music/PP-Title1.mp3");
             switch (themeId)
             {
-                case 0:
+                case Game.Common.THEMEID_DEFAULT:
                     tempWorldMusic.Dispose();
                     tempWorldMusic = new Bgm("/Application/Resources/Sound/Music/PP-Title.mp3");
                     break;
-                case 1:
+                case Game.Common.THEMEID_CIRCUS:
                     tempWorldMusic.Dispose();
                     return;
-                case 2:
+                case Game.Common.THEMEID_100CLUB:
                     tempWorldMusic.Dispose();
                     tempWorldMusic = new Bgm("/Application/Resources/Sound/Music/PP-Title2.mp3");
                     break;
@@ -631,9 +624,9 @@ namespace RalveBex.Framework
         {
             switch (themeId)
             {
-                case 0:
+                case Game.Common.THEMEID_DEFAULT:
 					return THEME_DEFAULT;
-				case 1:
+				case Game.Common.THEMEID_CIRCUS:
 					return THEME_CIRCUS;
 				default:
 					return THEME_DEFAULT;
@@ -644,11 +637,11 @@ namespace RalveBex.Framework
         {
             switch (themeId)
             {
-                case 0:
+                case Game.Common.THEMEID_DEFAULT:
                     return MENUS_DEFAULT;
-                case 1:
+                case Game.Common.THEMEID_CIRCUS:
                     return MENUS_CIRCUS;
-                case 2:
+                case Game.Common.THEMEID_100CLUB:
                     return MENUS_100CLUB;
                 default:
                     return MENUS_DEFAULT;

@@ -146,7 +146,7 @@ namespace RalveBex.Framework.UI
             if (gesture.Handled)
                 return;
 
-            if (gesture.Type == PenguinPanic.GestureType.Tap)
+            if (gesture.Type == PenguinPanic.Gesture.Tap)
             {
                 if (isCredits) {
                     SoundManager.PlaySound("sound.tap");

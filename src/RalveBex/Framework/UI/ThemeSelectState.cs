@@ -303,7 +303,7 @@ namespace RalveBex.Framework.UI
             if (gesture.Handled) {
                 return;
             }
-            if (gesture.Type == PenguinPanic.GestureType.Tap)
+            if (gesture.Type == PenguinPanic.Gesture.Tap)
             {
                 //Back button
                 bool loading = false;

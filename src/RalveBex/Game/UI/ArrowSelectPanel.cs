@@ -552,7 +552,7 @@ namespace RalveBex.Game.UI
 		public void NotifyInput(PenguinPanic.Gesture gesture)
 		{
 			//tap input
-			if (gesture.Type == GestureType.Tap)
+			if (gesture.Type == Gesture.Tap)
 			{
 				if (Common.Contains(closeTouch, gesture.Position))
 				{
