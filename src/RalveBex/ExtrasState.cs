@@ -214,7 +214,7 @@ namespace RalveBex
                     return;
                 }
 
-                if (gesture.Type == 1)
+                if (gesture.Type == Gesture.Tap)
                 {
                     if (Common.Contains(extraTouch, gesture.Position))
                     {
@@ -250,7 +250,7 @@ namespace RalveBex
                         }
                     }
                 }
-                else if (gesture.Type == 3)
+                else if (gesture.Type == Gesture.Drag)
                 {
                     if (gesture.StartPosition.X < gesture.Position.X - DRAG_OFFSET)
                     {
