@@ -198,7 +198,7 @@ namespace RalveBex.Framework
             DmPlayer.instance.addAttr(ENABLE_SFX, "" + sfx);
         }
 
-        internal static void disposeAll()
+        internal static void stopAll()
         {
             StopLoopedMusic();
             StopAllSfx();

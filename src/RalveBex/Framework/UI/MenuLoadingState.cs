@@ -110,7 +110,7 @@ namespace RalveBex.Framework.UI
             else
             {
                 ResourceManager.loadGameResources( MainGame.getWorldResourceId() );
-                SoundManager.disposeAll();
+                SoundManager.stopAll();
 
                 
                 DmPlayer playerModel = DmPlayer.instance;

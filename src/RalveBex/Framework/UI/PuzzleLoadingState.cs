@@ -94,7 +94,7 @@ namespace RalveBex.Framework.UI
             }
             else
             {
-                SoundManager.disposeAll();
+                SoundManager.stopAll();
 
                 // load extras
                 if( SoundManager.HasExtraCompleteSounds() ) {
