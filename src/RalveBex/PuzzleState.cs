@@ -516,7 +516,7 @@ namespace RalveBex
             } else {
                 if(gesture.Type == Gesture.Drag){
                     this.delPhase = false;
-                    toogleDeleteMode(delPhase);
+                    toggleDeleteMode(delPhase);
 
                     if(!failed && completeState == DmPack.LEVEL_UNLOCKED){
                         if(setupPhase){
@@ -569,7 +569,7 @@ namespace RalveBex
                 }
                 if(gesture.Type == Gesture.DragComplete){
                     this.delPhase = false;
-                    toogleDeleteMode(delPhase);
+                    toggleDeleteMode(delPhase);
 
                     if(!failed && completeState == DmPack.LEVEL_UNLOCKED){
                         if(setupPhase){
@@ -661,7 +661,7 @@ namespace RalveBex
                                     }
                                     if(anyMore){
                                         this.delPhase = false;
-                                        toogleDeleteMode(delPhase);
+                                        toggleDeleteMode(delPhase);
                                     }
                                 }
                             }
@@ -708,7 +708,7 @@ namespace RalveBex
                             if(setupPhase){
                                 SoundManager.PlaySound("sound.tap");
                                 delPhase = !delPhase;
-                                toogleDeleteMode(delPhase);
+                                toggleDeleteMode(delPhase);
                                 hitTouchSpace = true;
                                 gesture.Handled = true;
                             }
@@ -718,7 +718,7 @@ namespace RalveBex
                         }
                         if(!hitArrow && !hitTouchSpace){
                             delPhase = false; //just turn off delete when click empty space
-                            toogleDeleteMode(delPhase);
+                            toggleDeleteMode(delPhase);
                             gesture.Handled = true;
                         }
                     } else {
@@ -1292,7 +1292,7 @@ namespace RalveBex
             minionsToAdd.Add(m);
         }
 
-        public void toogleDeleteMode(bool delOn){
+        public void toggleDeleteMode(bool delOn){
             if(delOn){
                 if(!toggleDel){
                     foreach(Tile t in tiles){
