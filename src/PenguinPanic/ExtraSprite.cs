@@ -132,7 +132,7 @@ namespace PenguinPanic {
 			updateSprites ();
 		}
 		
-		public void handleGeature(Gesture gesture) {
+		public void handleGesture(Gesture gesture) {
 			if(buttonPurchase!=null && e!=null) {
 				if(DmExtra.Instance.isExtraPurchased(e.extraId)) {
 					if(e.extraType.Equals(DmExtra.TYPE_WEARABLE)) {

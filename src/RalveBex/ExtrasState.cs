@@ -218,7 +218,7 @@ namespace RalveBex
                 {
                     if (Common.Contains(extraTouch, gesture.Position))
                     {
-                        exSprites[curExtra].handleGeature(gesture);
+                        exSprites[curExtra].handleGesture(gesture);
                     }
                     else if (Common.Contains(backTouch, gesture.Position))
                     {
