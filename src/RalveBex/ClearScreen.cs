@@ -224,7 +224,7 @@ namespace RalveBex{
         public override void Update(float dt) {
             this.saveOlay.Update(dt);
             if (Touch.GetData(0).Count > 0) {
-                ResourceManager.addObjectToDestory(this);
+                ResourceManager.addObjectToDestroy(this);
                 if (requiresPurchase) {
                     MainGame.setState(10);
                 }

@@ -562,7 +562,7 @@ namespace RalveBex.Framework
 
         private static int lastSfxRefLoadedId;
 
-        public static void addObjectToDestory(GameState gs)
+        public static void addObjectToDestroy(GameState gs)
         {
             destructObjs.Add(gs);
         }
