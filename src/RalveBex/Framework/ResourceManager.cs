@@ -860,19 +860,19 @@ namespace RalveBex.Framework
 
             string[] songNames = null;
             string[] songFilenames = null;
-            Dictionary<string, Bgm> activeTexStore = null;
+            Dictionary<string, Bgm> activeSongStore = null;
 
             switch (loadType)
             {
 				case LOAD_LOAD:
 					songNames = alwaysLoadedSfxRefs;
 					songFilenames = alwaysLoadedSfxUris;
-					activeTexStore = sounds_intro;
+					activeSongStore = sounds_intro;
 					break;
 				case LOAD_MENUS:
 					songNames = menuSongRefs;
 					songFilenames = menuSongUris;
-					activeTexStore = sounds_menu;
+					activeSongStore = sounds_menu;
 					break;
 				case LOAD_GAME:
 					songNames = gameSongRefs;
@@ -881,15 +881,15 @@ namespace RalveBex.Framework
 					}else{
 						songFilenames = gameSongUris;
 					}
-					activeTexStore = sounds_game;
+					activeSongStore = sounds_game;
 					break;
             }
 
 			if (songNames != null)
             {
-				if (activeTexStore.Count < songNames.Length)
+				if (activeSongStore.Count < songNames.Length)
                 {
-					activeTexStore.Add(songNames[activeTexStore.Count],new Bgm ("/Application/" + songFilenames[activeTexStore.Count] + ".mp3"));
+					activeSongStore.Add(songNames[activeSongStore.Count],new Bgm ("/Application/" + songFilenames[activeSongStore.Count] + ".mp3"));
 				}
 			}
         }
@@ -905,37 +905,37 @@ namespace RalveBex.Framework
 
             string[] sfxNames = null;
             string[] sfxFilenames = null;
-            Dictionary<string, Sound> activeTexStore = null;
+            Dictionary<string, Sound> activeSfxStore = null;
 			
 			switch (loadType)
 			{
 				case LOAD_GAME:
 					sfxNames = gameSfxRefs;
 					sfxFilenames = gameSfxUris;
-					activeTexStore = sfx_game;
+					activeSfxStore = sfx_game;
 					break;
                 case LOAD_LOAD:
 					sfxNames = alwaysLoadedSfxRefs;
 					sfxFilenames = alwaysLoadedSfxUris;
-					activeTexStore = sfx_all_game;
+					activeSfxStore = sfx_all_game;
 					break;
             }
 
 			if (sfxNames != null){
-				if(activeTexStore.Count < sfxNames.Length){
-					activeTexStore.Add( sfxNames[activeTexStore.Count], new Sound("/Application/" + sfxFilenames[activeTexStore.Count] + ".wav"));
+				if(activeSfxStore.Count < sfxNames.Length){
+					activeSfxStore.Add( sfxNames[activeSfxStore.Count], new Sound("/Application/" + sfxFilenames[activeSfxStore.Count] + ".wav"));
 				}
 			}
         }
 
 		public static void loadExtraSfx( int loadType, String id, String file ) {
-			Dictionary<string, Sound> activeTexStore = null;
+			Dictionary<string, Sound> activeSfxStore = null;
 			switch (loadType) {
-				case LOAD_GAME:		activeTexStore = sfx_game;	break;
-				case LOAD_LOAD:		activeTexStore = sfx_all_game;	break;
+				case LOAD_GAME:		activeSfxStore = sfx_game;	break;
+				case LOAD_LOAD:		activeSfxStore = sfx_all_game;	break;
 			}
-			if (activeTexStore != null)
-				activeTexStore.Add (id, new Sound ("/Application/" + file + ".wav"));
+			if (activeSfxStore != null)
+				activeSfxStore.Add (id, new Sound ("/Application/" + file + ".wav"));
 		}
 
 
@@ -1033,27 +1033,27 @@ namespace RalveBex.Framework
             }
 
             string[] songNames = null;
-            Dictionary<string, Bgm> activeTexStore = null;
+            Dictionary<string, Bgm> activeSongStore = null;
 
             switch (loadType)
             {
 				case LOAD_LOAD:
 					songNames = alwaysLoadedSfxRefs;
-					activeTexStore = sounds_intro;
+					activeSongStore = sounds_intro;
 					break;
 				case LOAD_MENUS:
 					songNames = menuSongRefs;
-					activeTexStore = sounds_menu;
+					activeSongStore = sounds_menu;
 					break;
 				case LOAD_GAME:
 					songNames = gameSongRefs;
-					activeTexStore = sounds_game;
+					activeSongStore = sounds_game;
 					break;
             }
 
 			if (songNames != null)
             {
-				if(activeTexStore.Count == songNames.Length){
+				if(activeSongStore.Count == songNames.Length){
 					return true;
 				}else{
 					return false;
@@ -1072,22 +1072,22 @@ namespace RalveBex.Framework
             }
 
             string[] sfxNames = null;
-            Dictionary<string, Sound> activeTexStore = null;
+            Dictionary<string, Sound> activeSfxStore = null;
 
             switch (loadType)
 			{
 				case LOAD_GAME:
 					sfxNames = gameSfxRefs;
-					activeTexStore = sfx_game;
+					activeSfxStore = sfx_game;
 					break;
                 case LOAD_LOAD:
 					sfxNames = alwaysLoadedSfxRefs;
-					activeTexStore = sfx_all_game;
+					activeSfxStore = sfx_all_game;
 					break;
             }
 
 			if (sfxNames != null){
-				return activeTexStore.Count >= sfxNames.Length;
+				return activeSfxStore.Count >= sfxNames.Length;
 			}
 
             return true;
@@ -1152,21 +1152,21 @@ namespace RalveBex.Framework
         public static void unloadGameSongs(int loadType)
         {
             string[] songNames = null;
-            Dictionary<string, Bgm> activeTexStore = null;
+            Dictionary<string, Bgm> activeSongStore = null;
 
             switch (loadType)
             {
 				case LOAD_LOAD:
 					songNames = alwaysLoadedSfxRefs;
-					activeTexStore = sounds_intro;
+					activeSongStore = sounds_intro;
 					break;
 				case LOAD_MENUS:
 					songNames = menuSongRefs;
-					activeTexStore = sounds_menu;
+					activeSongStore = sounds_menu;
 					break;
 				case LOAD_GAME:
 					songNames = gameSongRefs;
-					activeTexStore = sounds_game;
+					activeSongStore = sounds_game;
 					break;
             }
 
@@ -1174,10 +1174,10 @@ namespace RalveBex.Framework
             {
 				//dispose of all the songs in the store
 				foreach(string key in songNames){
-					Bgm sound = activeTexStore[key];
+					Bgm sound = activeSongStore[key];
 					sound.Dispose();
 				}
-				activeTexStore.Clear();
+				activeSongStore.Clear();
 			}
         }
 
@@ -1185,23 +1185,23 @@ namespace RalveBex.Framework
         public static void unloadGameSounds(int loadType)
         {
             string[] sfxNames = null;
-            Dictionary<string, Sound> activeTexStore = null;
+            Dictionary<string, Sound> activeSfxStore = null;
 
             switch (loadType)
             {
 				case LOAD_GAME:
 					sfxNames = gameSfxRefs;
-					activeTexStore = sfx_game;
+					activeSfxStore = sfx_game;
 					break;
             }
 
 			if (sfxNames != null)
             {
 				//dispose of all the sounds in the store
-				foreach(KeyValuePair<string, Sound> sound in activeTexStore){
+				foreach(KeyValuePair<string, Sound> sound in activeSfxStore){
 					sound.Value.Dispose();
 				}
-				activeTexStore.Clear();
+				activeSfxStore.Clear();
 			}
         }
     }
