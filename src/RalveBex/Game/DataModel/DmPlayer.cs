@@ -20,11 +20,6 @@ namespace RalveBex.Game.DataModel
         private const string SAVE_FILE = @"/Documents/penguinPartySave.dat";
         private const string TEMP_FILE = @"/Documents/penguinPartyTemp.dat";
 
-        public const int LEVEL_LOCKED = 0;
-        public const int LEVEL_UNLOCKED = 1;
-        public const int LEVEL_COMPLETE = 2;
-        public const int LEVEL_WIN = 3;   
-
         private static DmPlayer privateInstance = null;
 
         public static DmPlayer instance

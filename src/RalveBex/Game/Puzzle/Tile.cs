@@ -33,9 +33,6 @@ namespace RalveBex.Game.Puzzle
         public const int TILE_OFFY = 40;
         public const int TILE_GAP = 0;
 
-        public const int GRID_X = 6;
-        public const int GRID_Y = 9;
-
         private int type = 0;
 
         private Vector2 pos;
