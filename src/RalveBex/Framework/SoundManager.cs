@@ -168,13 +168,7 @@ namespace RalveBex.Framework
 
             instancedPlayers.Clear();
 
-            if (curSongPlayer != null)
-            {
-                curSongPlayer.Stop();
-                curSongPlayer.Dispose();
-                curSongPlayer = null;
-            }
-            curSong = null;
+            StopLoopedMusic();
         }
 
         internal static void ResetSfxPrevents()
