@@ -62,7 +62,7 @@ namespace RalveBex.Game.Puzzle.Objects
             this.armSprite.CenterSprite();
             this.armSprite.X = this.armPos.X;
             this.armSprite.Y = this.armPos.Y;
-            this.armSprite.Angle = ((float)(facingDir - 1) * 90) * (FMath.PI / 180);
+            this.armSprite.Angle = ((facingDir - 1) * 90) * (FMath.PI / 180);
             node.AddChild(this.armSprite);
 
             this.glvSprite = new PenguinPanic.SpriteT("Tiles.Objs.Clown.Glove", 4, 1);

@@ -120,7 +120,7 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
                     min.setDestTile(newTile);
             }
 
-            min.setMoveType(Common.MOVE_HOP, dir, (int)1);
+            min.setMoveType(Common.MOVE_HOP, dir, 1);
             {
                 curMins.Add(min);
             }
