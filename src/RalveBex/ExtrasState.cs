@@ -284,7 +284,7 @@ namespace RalveBex
         void setMoveAlpha(int pos, bool fadeIn)
         {
             if (pos < 0 || pos > DmExtra.Instance.extrasData.Length) { return; }
-            float percentDone = Math.Abs((float)(startX - exSprites[0].X) / (float)(targetX - startX));
+            float percentDone = Math.Abs((startX - exSprites[0].X) / (targetX - startX));
             if (percentDone > 1.0f) { percentDone = 1.0f; }
             if (percentDone < 0.0f) { percentDone = 0.0f; }
             if (fadeIn)
