@@ -67,59 +67,18 @@ namespace RalveBex.Game.Puzzle.Objects.Arrows
 
 	    public override void processMinionMove(Minion min)
         {
-            int dir=0;
-            Tile newTile, endTile;
+            int dir = min.getDirection();
 
-            if (!prevMins.Contains(min))
+            if (prevMins.Contains(min))
             {
-                dir = min.getDirection();
-                newTile = parentTile.getTile(min.getDirection());
-                if (newTile != null)
-                {
-                    endTile = newTile.getTile(min.getDirection());
-                    if (endTile != null && !endTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
-                        min.setDestTile(endTile);
-                    else
-                    {
-                        if (newTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
-                            min.setDestTile(parentTile);
-                        else
-                            min.setDestTile(newTile);
-                    }
-                }
-                else
-                    min.setDestTile(newTile);
-            }
-            else
-            {
-                dir = min.getDirection();
-                newTile = parentTile.getTile(min.getDirection());
-				
 				int tempDir = min.getDirection() + 2;
                 if (tempDir >= 4)
                     tempDir = tempDir - 4;
 				
                 dir = tempDir;
-                newTile = parentTile.getTile(tempDir);
-
-                if (newTile != null)
-                {
-                    endTile = newTile.getTile(tempDir);
-
-                    if (endTile != null && !endTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
-                        min.setDestTile(endTile);
-                    else
-                    {
-                        if (newTile.isBlocking(Common.MOVE_HOP, min.GetMinionType()))
-                            min.setDestTile(parentTile);
-                        else
-                            min.setDestTile(newTile);
-                    }
-                }
-                else
-                    min.setDestTile(newTile);
             }
 
+            min.setDestTile(getTargetTile(min));
             min.setMoveType(Common.MOVE_HOP, dir, 1);
             {
                 curMins.Add(min);
