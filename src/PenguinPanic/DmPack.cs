@@ -452,10 +452,11 @@ namespace PenguinPanic
             int nodeCount = 0;
             foreach (String line in nodeLines)
             {
-                if (line.Split(new char[]{':'}, 2).Length == 2)
+                string[] parts = line.Split(new char[]{':'}, 2);
+                if (parts.Length == 2)
                 {
-                    String paramName = line.Split(new char[]{':'}, 2)[0];
-                    String paramValue = line.Split(new char[]{':'}, 2)[1];
+                    String paramName = parts[0];
+                    String paramValue = parts[1];
                     if (paramName.Equals(PARAM_WORLD_ID))
                     {
                         pack.id = int.Parse(paramValue);

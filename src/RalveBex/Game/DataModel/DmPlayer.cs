@@ -333,10 +333,11 @@ namespace RalveBex.Game.DataModel
                     }
                     else
                     {
-                        if (ln.Split(new char[]{':'}, 2).Length == 2)
+                        string[] parts = ln.Split(new char[]{':'}, 2);
+                        if (parts.Length == 2)
                         {
-                            string attrName = ln.Split(new char[]{':'}, 2)[0];
-                            string attrVal = ln.Split(new char[]{':'}, 2)[1];
+                            string attrName = parts[0];
+                            string attrVal = parts[1];
                             addAttr(attrName, attrVal);
                         }
                     }
